@@ -1,0 +1,71 @@
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+public class Utility : MonoBehaviour
+{
+
+    public static bool Approximation(float a, float b, float tolerance)
+    {
+        return Mathf.Abs(a - b) < tolerance;
+    }
+
+    public static bool VectorApproximation(Vector2 a, Vector2 b, float tolerance)
+    {
+        if (Mathf.Abs(a.x - b.x) < tolerance || Mathf.Abs(a.y - b.y) < tolerance)
+            return true;
+        return false;
+    }
+
+    public static bool RotationApproximation(Quaternion a, Quaternion b, float tolerance)
+    {
+        Vector3 aa = Vector3.zero;
+        Vector3 bb = Vector3.zero;
+
+        aa = a.eulerAngles;
+        bb = b.eulerAngles;
+
+        if (Mathf.Abs(aa.x - bb.x) < tolerance && Mathf.Abs(aa.y - bb.y) < tolerance && Mathf.Abs(aa.z - bb.z) < tolerance)
+            return true;
+        return false;
+    }
+
+    public static Color SetOnlyAlpha(Color colorComponent, float alphaValue)
+    {
+        Color aVal = colorComponent;
+        aVal.a = alphaValue;
+        return aVal;
+    }
+
+    public static string LoadData(string path)
+    {
+        path = Application.persistentDataPath +"/"+ path;
+
+        if (!File.Exists(path))
+            return null;
+
+        StreamReader reader = new StreamReader(path);
+        string data = string.Empty;
+        while (!reader.EndOfStream)
+        {
+            data += reader.ReadLine();
+        }
+        reader.Close();
+
+        return data;
+    }
+    public static string getFilePath(string path)
+    {
+        return Application.persistentDataPath + "/" + path;
+    }
+
+    public static void SaveData(string path, string content)
+    {
+        path = Application.persistentDataPath + "/" + path;
+        FileStream fs = File.Create(path);
+
+        UTF8Encoding utf8 = new UTF8Encoding(true);
+        fs.Write(utf8.GetBytes(content), 0, utf8.GetBytes(content).Length);
+        fs.Close();
+    }
+}

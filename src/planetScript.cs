@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class planetScript : MonoBehaviour
+{
+
+	public GameObject star;
+
+	public float speed = 100f;
+
+	private float tempSpeed;
+
+	float slideSpeed = 100.0f;
+
+    void Awake()
+	{
+		tempSpeed = speed;
+	}
+    
+
+    void Update ()
+	{
+		if(UIControllerUpgraded.Instance.isRushing)
+		{
+			// Orbits star about this object's own forward axis. Speed is in degrees per second, so
+			// 100 gives one orbit in about 3.6 seconds.
+			transform.RotateAround(star.transform.position, transform.forward, speed * Time.deltaTime);  
+
+			// Speed changes by at most 100 per second, both when stopping and when recovering.
+			if(!PlayerControllerUpgraded.Instance.freezeOn && speed != tempSpeed)
+			{
+				speed  = Mathf.MoveTowards(speed, tempSpeed,slideSpeed * Time.deltaTime);
+			}
+			else if(PlayerControllerUpgraded.Instance.freezeOn)
+			{
+				speed = Mathf.MoveTowards(speed, 0.0f,slideSpeed * Time.deltaTime);
+			}
+		}
+		
+	}
+}
