@@ -19,8 +19,8 @@ public class BatServer : MonoSingleton<BatServer>
     [HideInInspector]
     public bool cloudOnceValuesReceivedCheck;
     int month, day, year, hours, minutes, seconds;
-    string base_url = "http://203.0.113.10/pencil_rush/public/api/";
-    string timeUrl = "http://game-server.example/game/data.php";
+    [SerializeField] string base_url = "http://203.0.113.10/pencil_rush/public/api/";
+    [SerializeField] string timeUrl = "http://game-server.example/game/data.php";
     bool isCloudValue;
     bool firebaseTokenReceive;
     string fireBaseToken;

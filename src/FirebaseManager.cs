@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class FirebaseManager : MonoBehaviour
 {
-    void start()
+    void Start()
     {
         FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task => {
             var dependencyStatus = task.Result;

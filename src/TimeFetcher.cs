@@ -11,7 +11,7 @@ public class TimeFetcher : MonoBehaviour
 {
     public static TimeFetcher Instance;
 
-    string _url = "https://game-server.example/game/data.php";
+    [SerializeField] string _url = "https://game-server.example/game/data.php";
     string webString;
 
     public bool isTimeReceived;

@@ -69,3 +69,11 @@ public class Utility : MonoBehaviour
         fs.Close();
     }
 }
+
+public static class ColorExtensions
+{
+    public static Color SetOnlyAlpha(this Color colorComponent, float alphaValue)
+    {
+        return Utility.SetOnlyAlpha(colorComponent, alphaValue);
+    }
+}

@@ -75,7 +75,7 @@ namespace UnityEngine
         {
             Task[] waiting;
             lock (tracked) { waiting = tracked.ToArray(); tracked.Clear(); }
-            if (waiting.Length > 0) Task.WaitAll(waiting, TimeSpan.FromSeconds(20));
+            if (waiting.Length > 0) Task.WhenAll(waiting).ContinueWith(_ => { }).Wait(TimeSpan.FromSeconds(20));
             Frame++;
             inFrame = true;
             Time.Advance(FrameDelta);
@@ -335,7 +335,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool serialized = stub || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
-                    if (serialized && !f.IsNotSerialized) f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if (serialized && !f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }
         }
 
