@@ -187,6 +187,7 @@ public class MenuUpgraded : MonoBehaviour
                 }
                 CheckAchievementsOnSignIn();
             }
+            PlayerPrefs.SetString("UserID", CloudOnceController.Instance.GetUserID());
         }
         else {
             UIControllerUpgraded.Instance.gems = PlayerPrefsController.Instance.GetAssignmentsFromPrefs();
