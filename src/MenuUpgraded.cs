@@ -232,10 +232,9 @@ public class MenuUpgraded : MonoBehaviour
         if (tempLongLast > 0) {
             if (tempLongLast == 2)
                 PlayerControllerUpgraded.Instance.longLaster = 2;
-            // The index order differs between the arrays. Long laster uses slider 0 but button and
-            // slider object 1, and doublement uses slider 2 but object 0. Keep this in step with
-            // the inspector order.
-            addOnsSlider[0].value = tempLongLast - 1;
+            // Every add-on array is in the order doublement, long laster, health twinner, as in
+            // ClickStore_AddOnsActivateButton.
+            addOnsSlider[1].value = tempLongLast - 1;
             addOnButtonGameobjects[1].SetActive(false);
             addOnSliderGameobjects[1].SetActive(true);
             addonsLongLaster.interactable = false;
@@ -244,7 +243,7 @@ public class MenuUpgraded : MonoBehaviour
         if (temphealthtwin > 0) {
             if (temphealthtwin == 2)
                 PlayerControllerUpgraded.Instance.healthTwinner = 2;
-            addOnsSlider[1].value = temphealthtwin - 1;
+            addOnsSlider[2].value = temphealthtwin - 1;
             addOnButtonGameobjects[2].SetActive(false);
             addOnSliderGameobjects[2].SetActive(true);
             addonsHealthTwinner.interactable = false;
@@ -253,7 +252,7 @@ public class MenuUpgraded : MonoBehaviour
         if (tempdoublement > 0) {
             if (tempdoublement == 2)
                 UIControllerUpgraded.Instance.doubleMint = 2;
-            addOnsSlider[2].value = tempdoublement - 1;
+            addOnsSlider[0].value = tempdoublement - 1;
             addOnButtonGameobjects[0].SetActive(false);
             addOnSliderGameobjects[0].SetActive(true);
             addonsDoublement.interactable = false;

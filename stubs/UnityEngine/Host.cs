@@ -86,15 +86,17 @@ namespace UnityEngine
                 Guard(l.action);
             }
             Flush();
-            Physics.Step();
-            Flush();
-            List<Component> all = Objects.SelectMany(o => o.components).ToList();
-            foreach (Component c in all)
+            // As in Unity, Start comes before the frame's physics step.
+            foreach (Component c in Objects.SelectMany(o => o.components).ToList())
                 if (Live(c) && c.awoken && !c.started)
                 {
                     c.started = true;
                     Send(c, "Start");
                 }
+            Flush();
+            Physics.Step();
+            Flush();
+            List<Component> all = Objects.SelectMany(o => o.components).ToList();
             foreach (Component c in all)
                 if (Live(c) && c.started) Send(c, "Update");
             Flush();
@@ -255,6 +257,8 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
+                // As in Unity, the whole hierarchy is disabled before any of it is destroyed.
+                foreach (Component c in Components(go).ToList()) Sleep(c);
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (Component c in go.components.ToList()) DestroyComponent(c);
                 go.transform.parent?.children.Remove(go.transform);
