@@ -34,7 +34,7 @@ public class InfiniteBox : MonoBehaviour
             {
                 speed = Mathf.MoveTowards(speed, tempSpeed, slideSpeed * Time.deltaTime);
             }
-            else
+            else if (MonoSingleton<PlayerControllerUpgraded>.Instance.freezeOn)
             {
                 // Eases by slideSpeed per second, so a speed of 50 reaches 0 in half a second.
                 speed = Mathf.MoveTowards(speed, 0, slideSpeed * Time.deltaTime);

@@ -40,7 +40,6 @@ public static partial class Scenes
         Mgr<PlayerPrefsController>();
         Mgr<CloudOnceController>();
         Mgr<AchievementController>();
-        Mgr<MixPanelManager>();
         var bat = Mgr<BatServer>();
         Set(bat, "base_url", host.ServerUrl + "/pencil_rush/public/api/");
         Set(bat, "timeUrl", host.ServerUrl + "/game/data.php");
@@ -65,6 +64,7 @@ public static partial class Scenes
         BootBosses(Mgr<BullyControllerUpgraded>(), cam.transform);
         var ui = BootUi();
         BootPlayer(ui, cam.transform);
+        Mgr<MixPanelManager>(); // after the UI, so a death is counted before the records are sent
     }
 
     static void BootTexts(TextManager text)

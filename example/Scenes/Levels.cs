@@ -61,8 +61,9 @@ public static partial class Scenes
         At(n == 30 ? "AllLevelCompleted" : "LevelEnd", t, 0, h, "CurrentLevel", 0).AddComponent<BoxCollider2D>().Also(b => { b.isTrigger = true; b.size = new Vector2(6, 0.5f); });
         if (n < LevelPowerUps.Length && LevelPowerUps[n] != null) At(LevelPowerUps[n], t, 0, h * 0.5f, LevelPowerUps[n]);
         if (n == 11)
-            Set(At<PowerUpsRandom>("Sheild", t, 1.6f, h * 0.5f, "Sheild"), "positions", new[] { new Vector3(-1.6f, h * 0.5f, 0), new Vector3(1.6f, h * 0.5f, 0) });
+            Set(At<PowerUpsRandom>("Sheild", t, 2.4f, h * 0.5f, "Sheild"), "positions", new[] { new Vector3(-1.6f, h * 0.5f, 0), new Vector3(1.6f, h * 0.5f, 0) });
         Hazard((n - 1) % 11, t, y);
+        if (n == 8) foreach (int k in new[] { 0, 1, 2, 3, 5, 6, 9, 10 }) Hazard(k, t, h * 0.7f); // the freeze's level: hazards that ease
         if (spider) SpiderSet(t, h * 0.5f);
     }
 
