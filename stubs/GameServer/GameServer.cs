@@ -16,8 +16,6 @@ namespace GameServer
 {
     public sealed class GameServer : IDisposable
     {
-        const int MaxBody = 64 * 1024;
-
         readonly HttpListener listener;
         readonly object gate = new object();
         readonly Dictionary<string, IReadOnlyDictionary<string, string>> devices = new Dictionary<string, IReadOnlyDictionary<string, string>>();
@@ -120,11 +118,6 @@ namespace GameServer
             try
             {
                 status = Route(request, out body, ref type);
-            }
-            catch (InvalidDataException e)
-            {
-                status = 413;
-                body = Json(new { message = e.Message });
             }
             catch (Exception e)
             {
@@ -234,29 +227,11 @@ namespace GameServer
             return 405;
         }
 
-        // Form-urlencoded body (at most MaxBody bytes).
+        // Form-urlencoded body.
         static NameValueCollection ReadForm(HttpListenerRequest request)
         {
-            if (!request.HasEntityBody)
-            {
-                return new NameValueCollection();
-            }
-            if (request.ContentLength64 > MaxBody)
-            {
-                throw new InvalidDataException("body too large");
-            }
-            var buffer = new MemoryStream();
-            byte[] chunk = new byte[8192];
-            int read;
-            while ((read = request.InputStream.Read(chunk, 0, chunk.Length)) > 0)
-            {
-                buffer.Write(chunk, 0, read);
-                if (buffer.Length > MaxBody)
-                {
-                    throw new InvalidDataException("body too large");
-                }
-            }
-            return HttpUtility.ParseQueryString(Encoding.UTF8.GetString(buffer.ToArray()));
+            using var reader = new StreamReader(request.InputStream, Encoding.UTF8);
+            return HttpUtility.ParseQueryString(reader.ReadToEnd());
         }
 
         static string Json(object value) => JsonSerializer.Serialize(value);
