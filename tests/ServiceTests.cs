@@ -37,7 +37,7 @@ public class ServiceTests : World
     {
         CloudHost.PlayerId = "ada";
         using var server = GameServer.GameServer.Start();
-        Boot(server.Url + "/pencil_rush/public/api/");
+        Boot(server.Url + "/api/");
         Host.Step(3);
         Assert.True(Cloud.IsSignedIn);
 
@@ -64,7 +64,7 @@ public class ServiceTests : World
     {
         CloudHost.PlayerId = "ada";
         using var server = GameServer.GameServer.Start();
-        Boot(server.Url + "/pencil_rush/public/api/");
+        Boot(server.Url + "/api/");
         Host.Step(3);
 
         CloudOnceController.Instance.SetHighScore(99.7f);
@@ -127,7 +127,7 @@ public class ServiceTests : World
         CloudHost.PlayerId = "ada";
         using var server = GameServer.GameServer.Start();
         server.Clock = () => ServerNow;
-        BatServer bat = Boot(server.Url + "/pencil_rush/public/api/");
+        BatServer bat = Boot(server.Url + "/api/");
         Host.Step(10);
 
         string token = Assert.Single(server.Devices.Keys);
@@ -153,7 +153,7 @@ public class ServiceTests : World
     {
         var server = GameServer.GameServer.Start();
         server.Dispose();
-        BatServer bat = Boot(server.Url + "/pencil_rush/public/api/");
+        BatServer bat = Boot(server.Url + "/api/");
         Host.Step(10);
         Assert.Equal("null", PlayerPrefsController.Instance.GetAuthorizationToken());
         Assert.False(bat.isConnectedToServer);

@@ -41,7 +41,7 @@ public static partial class Scenes
         Mgr<CloudOnceController>();
         Mgr<AchievementController>();
         var bat = Mgr<BatServer>();
-        Set(bat, "base_url", host.ServerUrl + "/pencil_rush/public/api/");
+        Set(bat, "base_url", host.ServerUrl + "/api/");
         Set(bat, "timeUrl", host.ServerUrl + "/game/data.php");
         Set(Mgr<TimeFetcher>(), "_url", host.ServerUrl + "/game/data.php");
         Mgr<IAPManagerUpgraded>();

@@ -138,8 +138,8 @@ namespace UnityEngine.Purchasing
                 List<Product> products = wanted.Select(d => new Product
                 {
                     definition = d,
-                    availableToPurchase = prices.ContainsKey(d.id),
-                    metadata = new ProductMetadata { localizedPriceString = prices.TryGetValue(d.id, out string price) ? price : string.Empty }
+                    availableToPurchase = prices.ContainsKey(Key(d.id)),
+                    metadata = new ProductMetadata { localizedPriceString = prices.TryGetValue(Key(d.id), out string price) ? price : string.Empty }
                 }).ToList();
                 if (!products.Any(p => p.availableToPurchase))
                 {
@@ -151,6 +151,9 @@ namespace UnityEngine.Purchasing
                 listener.OnInitialized(store, store);
             });
         }
+
+        // The catalogue names each product by the last part of its store id.
+        static string Key(string id) { return id.Substring(id.LastIndexOf('.') + 1); }
 
         static Dictionary<string, string> ReadCatalogue()
         {
