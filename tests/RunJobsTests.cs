@@ -186,9 +186,11 @@ public class RunJobsTests : World
         Chase(10, () => Player.magnetOn, "Magnet");
         Assert.Null(GameObject.Find("Shield"));
         GameObject Pulled() => Host.AllObjects.FirstOrDefault(g => g.activeInHierarchy && g.GetComponent<StarMovesToTarget>()?.isMagnet == true);
+        float fill = Get<Slider>(Get<StarConverter>(Ui, "starConverter"), "fillSlider").value;
         Chase(4, () => Pulled() != null);
         var star = Pulled();
         Assert.NotNull(star);
+        Assert.True(Get<Slider>(Get<StarConverter>(Ui, "starConverter"), "fillSlider").value > fill); // the magnet collects the star it pulls
         float gap = 9;
         for (int i = 0; i < 60 && star.activeSelf; i++) { gap = Vector3.Distance(star.transform.position, Player.transform.position); Fly(1 / 60f); }
         Assert.False(star.activeSelf);

@@ -10,7 +10,7 @@ public static partial class Scenes
 {
     public const int LevelCount = 30, PencilCount = 14;
     public const float LevelHeight = 20f;
-    public const int PauseMaskLayer = 8;
+    public const int PauseMaskLayer = 8, MagnetLayer = 9, StarLayer = 10;
 
     static T Mgr<T>(Transform parent = null) where T : Component { return Obj(typeof(T).Name, parent, typeof(T)).GetComponent<T>(); }
 
@@ -107,8 +107,8 @@ public static partial class Scenes
             return Off(go);
         }
         Set(inst, "eraserMaskObj", Prefab("EraserMask", "Untagged", 0));
-        Set(inst, "starObj", Prefab("Star", "Star", 0.3f, typeof(ResetObj)));
-        Set(inst, "miniStarObj", Prefab("MiniStar", "MiniStar", 0.2f, typeof(ResetObj)));
+        Set(inst, "starObj", Prefab("Star", "Star", 0.3f, typeof(ResetObj)).Also(s => s.layer = StarLayer));
+        Set(inst, "miniStarObj", Prefab("MiniStar", "MiniStar", 0.2f, typeof(ResetObj)).Also(s => s.layer = StarLayer));
         Set(inst, "magneticStarObj", Prefab("MagneticStar", "MagnetizedObj", 0.3f, typeof(StarMovesToTarget)));
         Set(inst, "magneticMiniStarObj", Prefab("MagneticMiniStar", "MagnetizedObj", 0.2f, typeof(StarMovesToTarget)));
         var presets = Many(PencilCount, i =>
@@ -263,6 +263,8 @@ public static partial class Scenes
         var magnet = Obj("Magnet", p, typeof(CircleCollider2D), typeof(Magnetizer));
         magnet.GetComponent<CircleCollider2D>().isTrigger = true;
         magnet.GetComponent<CircleCollider2D>().radius = 1.5f;
+        magnet.layer = MagnetLayer; // the magnet meets only the stars
+        for (int l = 0; l < 32; l++) Physics2D.IgnoreLayerCollision(MagnetLayer, l, l != StarLayer);
         Set(pc, "magnetObj", Off(magnet));
         var mask = Ui("PauseMask", c);
         mask.layer = PauseMaskLayer;

@@ -85,6 +85,7 @@ namespace UnityEngine
         {
             triggers.Clear();
             touching.Clear();
+            Physics2D.ignored.Clear();
         }
 
         static IEnumerable<T> Live<T>() where T : Component
@@ -103,6 +104,7 @@ namespace UnityEngine
                 foreach (Collider2D b in all)
                 {
                     if (a == b || (!a.isTrigger && !b.isTrigger) || (b.Body == a.Body)) continue;
+                    if (Physics2D.ignored.Contains((a.gameObject.layer, b.gameObject.layer))) continue;
                     var pair = a.GetHashCode() <= b.GetHashCode() ? (a, b) : (b, a);
                     if (now.Contains(pair) || !Overlap(a, b)) continue;
                     now.Add(pair);
@@ -119,7 +121,10 @@ namespace UnityEngine
         static void Notify(Collider2D self, Collider2D other, string message)
         {
             if (self.destroyed || other.destroyed || !self.enabled || !self.gameObject.activeInHierarchy) return;
-            foreach (Component c in self.gameObject.components.ToList()) Host.Send(c, message, other);
+            // As in Unity, the collider's own object hears it, and so does the object of the Rigidbody2D it belongs to.
+            GameObject body = self.Body?.gameObject;
+            foreach (Component c in self.gameObject.components.Concat(body != self.gameObject && body != null ? body.components : Enumerable.Empty<Component>()).ToList())
+                Host.Send(c, message, other);
         }
 
         static bool Overlap(Collider2D a, Collider2D b)
@@ -197,6 +202,19 @@ namespace UnityEngine
                 if (hit) return true;
             }
             return false;
+        }
+    }
+
+    public static class Physics2D
+    {
+        internal static readonly HashSet<(int, int)> ignored = new HashSet<(int, int)>();
+
+        // The project's 2D layer collision matrix, which the host sets up as the project settings would.
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            foreach (var pair in new[] { (layer1, layer2), (layer2, layer1) })
+                if (ignore) ignored.Add(pair);
+                else ignored.Remove(pair);
         }
     }
 
