@@ -123,10 +123,7 @@ public sealed class GameHost : IDisposable
     public void Swipe(string name, float dx)
     {
         Transform list = Find<Transform>(name);
-        Camera cam = Camera.main;
-        float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
-        Vector3 d = list.position - cam.transform.position;
-        var at = new Vector2((d.x / w + 1) * Screen.width / 2, (d.y / h + 1) * Screen.height / 2);
+        Vector2 at = Camera.main.WorldToScreenPoint(list.position);
         Input.SetTouch(at);
         Host.Step();
         ScrollRect rect = list.GetComponent<ScrollRect>() ?? list.gameObject.GetComponentsInChildren<ScrollRect>().FirstOrDefault();

@@ -35,9 +35,8 @@ public class BossJobsTests : World
     // The finger on a world spot, as the screen shows it.
     void Finger(float x, float y)
     {
-        Vector3 c = Camera.main.transform.position;
-        float h = Camera.main.orthographicSize, w = h * Screen.width / Screen.height;
-        game.Command($"touch {(int)((x - c.x) / w * 540 + 540)} {(int)((y - c.y) / h * 960 + 960)}");
+        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
+        game.Command($"touch {(int)p.x} {(int)p.y}");
     }
 
     void WaitFor(Func<bool> done, float seconds = 60)

@@ -30,10 +30,7 @@ public class RunJobsTests : World
     // The finger held on the screen over a world point, one frame.
     static void Touch(Vector3 world)
     {
-        Camera cam = Camera.main;
-        float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
-        Vector3 d = world - cam.transform.position;
-        Input.SetTouch(new Vector2((d.x / w + 1) * Screen.width / 2, (d.y / h + 1) * Screen.height / 2));
+        Input.SetTouch(Camera.main.WorldToScreenPoint(world));
         Host.Step();
     }
 

@@ -240,6 +240,13 @@ namespace UnityEngine
             return new Vector3(c.x + (p.x / Screen.width * 2 - 1) * w, c.y + (p.y / Screen.height * 2 - 1) * h, c.z + p.z);
         }
 
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            float h = orthographicSize, w = h * Screen.width / Screen.height;
+            return new Vector3(((p.x - c.x) / w + 1) * Screen.width / 2, ((p.y - c.y) / h + 1) * Screen.height / 2, p.z - c.z);
+        }
+
         public Ray ScreenPointToRay(Vector3 p)
         {
             return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward);
