@@ -51,8 +51,7 @@ public static partial class Scenes
     static void Level(int n)
     {
         var ui = UnityEngine.Object.FindObjectOfType<UIControllerUpgraded>();
-        float h = ui != null ? ((float[])typeof(UIControllerUpgraded).GetField("levelsHeight", System.Reflection.BindingFlags.Instance |
-            System.Reflection.BindingFlags.NonPublic).GetValue(ui))[n - 1] : LevelHeight;
+        float h = ui != null ? ((float[])Field(ui, "levelsHeight").GetValue(ui))[n - 1] : LevelHeight;
         var t = Obj("Level" + n, null, typeof(LevelPositionController)).transform;
         bool spider = n >= 20 && n % 5 == 0;
         float y = spider ? h * 0.25f : h * 0.5f;

@@ -67,19 +67,18 @@ public static partial class Scenes
     static Sprite Spr(string name) { return new Sprite(name); }
     static AudioClip Clip(string name) { return new AudioClip(name); }
 
-    // Sets a serialized field (private ones too), as Unity's serializer does when a scene loads.
-    static void Set(object target, string field, object value)
+    // A field of the object's class or its bases, private ones too, as Unity's serializer reaches them.
+    public static System.Reflection.FieldInfo Field(object target, string field)
     {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
             var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
                 System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
+            if (f != null) return f;
         }
         throw new MissingFieldException(target.GetType().Name, field);
     }
+
+    // Sets a serialized field, as Unity's serializer does when a scene loads.
+    static void Set(object target, string field, object value) { Field(target, field).SetValue(target, value); }
 }
