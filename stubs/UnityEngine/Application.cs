@@ -43,12 +43,10 @@ namespace UnityEngine
     {
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
 
         internal static void Advance(float delta)
         {
-            unscaledDeltaTime = delta;
             deltaTime = delta * timeScale;
             time += deltaTime;
         }
@@ -58,7 +56,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        static Vector2? finger, wasFinger;
+        static Vector2? finger;
         static bool held, down, up;
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysNow = new HashSet<KeyCode>();
         public static bool multiTouchEnabled { get; set; } = true;
@@ -80,7 +78,6 @@ namespace UnityEngine
             up = !now && held;
             held = now;
             if (now) mousePosition = finger.Value;
-            wasFinger = finger;
             keysNow.Clear();
             keysNow.UnionWith(keys);
             keys.Clear();
@@ -88,7 +85,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            finger = wasFinger = null;
+            finger = null;
             held = down = up = false;
             keys.Clear();
             keysNow.Clear();
@@ -170,7 +167,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue, JsonValueKind.String); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void Save() { Flush(); }
 
         internal static void Flush()

@@ -229,7 +229,7 @@ namespace UnityEngine
 
         static void StopAll(MonoBehaviour mb)
         {
-            StopCoroutines(mb, null);
+            StopCoroutines(mb);
             CancelInvokes(mb, null);
         }
 
@@ -410,10 +410,10 @@ namespace UnityEngine
             co.done = true;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Coroutine only)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine co in coroutines)
-                if (co.owner == (object)owner && (only == null || co == only)) co.done = true;
+                if (co.owner == (object)owner) co.done = true;
         }
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
@@ -426,10 +426,6 @@ namespace UnityEngine
             invokes.RemoveAll(v => v.owner == (object)owner && (method == null || v.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(v => v.owner == (object)owner && v.method == method);
-        }
 
         // ---- scenes ----
 
@@ -488,7 +484,5 @@ namespace UnityEngine
             if (!loaded.Remove(name)) return;
             foreach (GameObject go in Objects.Where(o => o.scene == name && o.transform.parent == null).ToList()) DestroyNow(go);
         }
-
-        public static string SceneOf(GameObject go) { return go.scene; }
     }
 }

@@ -68,8 +68,6 @@ namespace UnityEngine
                 if (t != typeof(RectTransform) && t != typeof(Transform)) AddComponent(t);
         }
 
-        public GameObject() : this("New Game Object") { }
-
         internal void Attach(Component c)
         {
             c.gameObject = this;
@@ -138,11 +136,6 @@ namespace UnityEngine
                 if (go.name == name && !go.destroyed && go.activeInHierarchy) return go;
             return null;
         }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return Host.Objects.FirstOrDefault(go => go.tag == tag && !go.destroyed && go.activeInHierarchy);
-        }
     }
 
     public class Component : Object
@@ -187,13 +180,8 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
         }
 
-        public void StopCoroutine(Coroutine routine) { Host.StopCoroutines(this, routine); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
         public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { Host.CancelInvokes(this, methodName); }
-        public void CancelInvoke() { Host.CancelInvokes(this, null); }
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
@@ -228,8 +216,6 @@ namespace UnityEngine
     {
         internal bool done;
         public virtual bool isDone { get { return done; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
