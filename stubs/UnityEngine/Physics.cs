@@ -100,10 +100,11 @@ namespace UnityEngine
             Step3D(dt);
             List<Collider2D> all = Live<Collider2D>().Where(c => c.enabled).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
-            foreach (Collider2D a in all.Where(c => c.Body != null))
+            Dictionary<Collider2D, Rigidbody2D> body = all.ToDictionary(c => c, c => c.Body);
+            foreach (Collider2D a in all.Where(c => body[c] != null))
                 foreach (Collider2D b in all)
                 {
-                    if (a == b || (!a.isTrigger && !b.isTrigger) || (b.Body == a.Body)) continue;
+                    if (a == b || (!a.isTrigger && !b.isTrigger) || body[b] == body[a]) continue;
                     if (Physics2D.ignored.Contains((a.gameObject.layer, b.gameObject.layer))) continue;
                     var pair = a.GetHashCode() <= b.GetHashCode() ? (a, b) : (b, a);
                     if (now.Contains(pair) || !Overlap(a, b)) continue;
