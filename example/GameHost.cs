@@ -77,23 +77,31 @@ public sealed class GameHost : IDisposable
         string[] w = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0 || w[0].StartsWith("#")) return !Host.Quit;
         float F(int i) => float.Parse(w[i], CultureInfo.InvariantCulture);
-        switch (w[0])
+        try
         {
-            case "wait": Host.Run(F(1)); break;
-            case "touch": Input.SetTouch(new Vector2(F(1), F(2))); Host.Step(); break;
-            case "lift": Input.SetTouch(null); Host.Step(); break;
-            case "tap": Tap(w[1]); break;
-            case "slide": Find<Slider>(w[1]).value = F(2); Host.Step(); break;
-            case "swipe": Swipe(w[1], F(2)); break;
-            case "key": Input.PressKey(KeyCode.Escape); Host.Step(); break;
-            case "state": Find<Animator>(w[1]).Play(w[2]); AnimatorStates[w[1]] = w[2]; break;
-            case "push": FirebaseMessaging.Deliver(new Dictionary<string, string> { { "message", line.Trim().Substring(5) } }); Host.Step(2); break;
-            case "link": DynamicLinks.Deliver(w[1]); Host.Step(2); break;
-            case "pause": Host.SendToAll("OnApplicationPause", true); Host.Step(); break;
-            case "resume": Host.SendToAll("OnApplicationPause", false); Host.Step(); break;
-            case "print": Console.WriteLine(Print()); break;
-            case "quit": Application.Quit(); break;
-            default: Console.WriteLine("unknown command: " + w[0]); break;
+            switch (w[0])
+            {
+                case "wait": Host.Run(F(1)); break;
+                case "touch": Input.SetTouch(new Vector2(F(1), F(2))); Host.Step(); break;
+                case "lift": Input.SetTouch(null); Host.Step(); break;
+                case "tap": Tap(w[1]); break;
+                case "slide": Find<Slider>(w[1]).value = F(2); Host.Step(); break;
+                case "swipe": Swipe(w[1], F(2)); break;
+                case "key": Input.PressKey(KeyCode.Escape); Host.Step(); break;
+                case "state": Find<Animator>(w[1]).Play(w[2]); AnimatorStates[w[1]] = w[2]; break;
+                case "push": FirebaseMessaging.Deliver(new Dictionary<string, string> { { "message", line.Trim().Substring(5) } }); Host.Step(2); break;
+                case "link": DynamicLinks.Deliver(w[1]); Host.Step(2); break;
+                case "pause": Input.SetTouch(null); Host.SendToAll("OnApplicationPause", true); Host.Step(); break;
+                case "resume": Host.SendToAll("OnApplicationPause", false); Host.Step(); break;
+                case "print": Console.WriteLine(Print()); break;
+                case "quit": Application.Quit(); break;
+                default: Console.WriteLine("unknown command: " + w[0]); break;
+            }
+        }
+        catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+        {
+            // A mistyped command says why and the run goes on.
+            Console.WriteLine(w[0] + ": " + (e is IndexOutOfRangeException ? "missing argument" : e.Message));
         }
         return !Host.Quit;
     }

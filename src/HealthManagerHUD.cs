@@ -71,6 +71,7 @@ public class HealthManagerHUD : MonoBehaviour
     {
         UIControllerUpgraded.quitGameToMainMenuEvent += PlayerDeadProcedure;
         PlayerControllerUpgraded.playerDeathEvent += PlayerDeadProcedure;
+        UIControllerUpgraded.gameStartedEvent += GameStartPreparation;
         // Each enable starts from full health at normal speed.
         heartSlider.value=healtSliderMain.value = healtSliderMain.maxValue;
         healthAnim.speed = 1;
@@ -79,5 +80,6 @@ public class HealthManagerHUD : MonoBehaviour
     {
         UIControllerUpgraded.quitGameToMainMenuEvent -= PlayerDeadProcedure;
         PlayerControllerUpgraded.playerDeathEvent -= PlayerDeadProcedure;
+        UIControllerUpgraded.gameStartedEvent -= GameStartPreparation;
     }
 }

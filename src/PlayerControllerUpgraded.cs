@@ -419,6 +419,7 @@ public class PlayerControllerUpgraded : MonoSingleton<PlayerControllerUpgraded>
 							MonoSingleton<AudioManagerUpgraded>.Instance.
 							PlayHitByObstacleSound();
 							playerLife--;
+							MixPanelManager.Instance.analyitcsLevelRecords[MonoSingleton<UIControllerUpgraded>.Instance.currentLevelValue - 1].NOTPlayerGotHit++;
 							flashAnim.SetTrigger("Hit");
 							MonoSingleton<UIControllerUpgraded>.Instance.PlayerGotHit();
 							healthHUD.PlayerGotHit();

@@ -52,7 +52,7 @@ public class PlayJobsTests : World
     [Fact]
     public void PlayingALevelSteersTheArmatureUpAndStreamsLevelsWithCheckpoints()
     {
-        using var game = Game();
+        using var game = Game("new player"); // signed in for the first time, with no cloud save yet
         game.Start();
         game.Command("wait 6");
         Assert.True(game.Tap("Level1Button"));

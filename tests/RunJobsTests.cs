@@ -106,6 +106,7 @@ public class RunJobsTests : World
         Assert.Equal(gems, Prefs.GetAssignmentsFromPrefs());
         Assert.Equal(1, Prefs.GetLifetimeDeathsFromPrefs());
         Assert.Equal(0, Prefs.GetDoubleMentFromPrefs());
+        Assert.Equal(4, mixpanel.Mixpanel.Profile["NOT_Lost Life_1"]);
         Assert.Equal(0f, Find<Slider>("HealthSlider").value);
         var coffins = Enumerable.Range(0, 4).Select(i => Find<Image>("Coffin" + i).sprite.name).ToList();
         Assert.Equal("dead0", coffins[0]);
@@ -139,6 +140,8 @@ public class RunJobsTests : World
         Assert.Equal(new[] { "Boot", "Level28" }, Host.LoadedScenes);
         Assert.Equal(5, Player.playerLife);
         Assert.True(Ui.isRushing);
+        Assert.Equal(5f, Find<Slider>("HealthSlider").value);
+        Assert.Equal(5f, Find<Slider>("HeartSlider").value);
         Assert.Empty(Host.Errors);
     }
 

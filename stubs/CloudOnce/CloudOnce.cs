@@ -116,9 +116,11 @@ namespace CloudOnce
         }
     }
 
+    // A new save starts from the game's own first-run values (PlayerPrefsController's defaults).
     internal class CloudData
     {
-        public int DailyReward, Highscore, Assignments, MaxLevel, LifetimeDeaths, LifetimePowerups;
+        public int MaxLevel = 1;
+        public int DailyReward, Highscore, Assignments, LifetimeDeaths, LifetimePowerups;
         public int FirstTimeLevelTeach, TutorialInt, LocalProgressInt, LocalRewardInt, Streak;
         public int PencilInt1, PencilInt2, PencilInt3, PencilInt4, PencilInt5, PencilInt6, PencilInt7;
         public int PencilInt8, PencilInt9, PencilInt10, PencilInt11, PencilInt12, PencilInt13;
