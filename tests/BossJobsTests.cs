@@ -127,39 +127,29 @@ public class BossJobsTests : World
         Assert.Empty(Host.Errors);
     }
 
-    // Runs to the camera stopper and takes the special power-up beside it.
-    (Animator spider, Transform set) ToTheSpider()
+    static Transform Spider => GameObject.Find("Spider").transform;
+
+    // Runs to the camera stopper, where the offence starts the spider's clip; the spider is still above the view.
+    Animator ToTheSpider()
     {
         WaitFor(() => !Cam.moveCam && Bully.currBoss != BullyControllerUpgraded.BOSS.normal, 15);
         var spider = Named<Animator>("Spider");
         game.Command("wait 0.5");
         Assert.Contains("Start", spider.Triggers);
         Assert.False(GameObject.Find("OffenceBullyCamStopper") != null);
-        Finger(1.5f, 9f);
-        game.Command("wait 1.5");
-        Assert.True(GameObject.Find("SpecialPowerUp") == null);
-        return (spider, spider.transform.parent);
+        return spider;
     }
 
-    [Fact]
-    public void Job10_Spider20_TheSpecialFreezesItAndACrusherKillsItOnceKillable()
+    void TakeTheSpecial()
     {
-        using var g = Play(20);
-        var (spider, set) = ToTheSpider();
-        Assert.Contains("Start", Named<Animator>("Crushers").Triggers);
-        Assert.Equal(0f, spider.speed);
-        WaitFor(() => spider.speed == 1f && GameObject.Find("SpecialPowerUp") != null, 8);
-        var crusher = GameObject.Find("Crusher0").transform;
-        crusher.position = spider.transform.position; // the crushers' clip, while the spider is not killable
-        Host.Step(2);
-        Assert.False(Bully.isSpideyDead);
-        crusher.position += Vector3.left * 3;
-        Host.Step(2);
-        spider.GetComponentsInChildren<SpideyKiller>()[0].isKillable = true; // as the spider's clip sets it
-        crusher.position = spider.transform.position;
-        Host.Step(2);
-        Assert.True(Bully.isSpideyDead);
-        Assert.Equal("death", spider.GetComponent<DragonBones.UnityArmatureComponent>().animation.lastAnimationState.name);
+        Finger(-1.5f, 9f);
+        game.Command("wait 1");
+        Assert.True(GameObject.Find("SpecialPowerUp") == null);
+    }
+
+    void SpiderGoneCameraOn()
+    {
+        Assert.Equal("death", Spider.GetComponent<DragonBones.UnityArmatureComponent>().animation.lastAnimationState.name);
         float y = Camera.main.transform.position.y;
         game.Command("wait 1");
         Assert.True(Cam.moveCam && Camera.main.transform.position.y > y + 1.5f);
@@ -169,24 +159,57 @@ public class BossJobsTests : World
     }
 
     [Fact]
-    public void Job10_Spider25_TheSpecialLetsThePencilCutTheWebAndTheSpiderKillsThePencil()
+    public void Job10_Spider20_TheSpecialFreezesTheSpiderWhileDownAndTheCrushersKillIt()
+    {
+        using var g = Play(20);
+        var spider = ToTheSpider();
+        Assert.Contains("Start", Named<Animator>("Crushers").Triggers);
+        WaitFor(() => Spider.localPosition.y == 11.5f, 5);
+        game.Command("wait 0.5");
+        Assert.Equal(-2.2f, GameObject.Find("Crusher0").transform.localPosition.x, 3); // drawn back while the game holds Reset
+        Assert.False(Bully.isSpideyDead);
+        TakeTheSpecial();
+        Assert.Equal(0f, spider.speed);
+        WaitFor(() => Bully.isSpideyDead, 3);
+        Assert.Equal(11.5f, Spider.localPosition.y);
+        SpiderGoneCameraOn();
+    }
+
+    [Fact]
+    public void Job10_Spider25_TheSpecialLetsThePencilCutTheWebAndTheSpiderFallsToItsDeath()
     {
         using var g = Play(25);
-        var (spider, set) = ToTheSpider();
-        Assert.True(set.GetComponent<BullyOffenseUpgraded>().isErasable);
-        spider.transform.localPosition = new Vector3(0, 12.5f, 0); // the spider comes down, as its clip would
-        Finger(0.8f, 13.7f);
-        game.Command("wait 1");
-        Assert.Contains("WebCut", spider.Triggers);
-        Assert.Equal(5, Player.playerLife);
-        spider.transform.position = Player.transform.position;
+        var spider = ToTheSpider();
+        TakeTheSpecial();
+        Assert.True(Spider.parent.GetComponent<BullyOffenseUpgraded>().isErasable);
+        Finger(0f, 13.5f); // the web comes down past the pencil
+        WaitFor(() => spider.Triggers.Contains("WebCut"), 4);
+        WaitFor(() => Bully.isSpideyDead, 2);
+        Assert.True(Spider.localPosition.y < 8f);
+        SpiderGoneCameraOn();
+    }
+
+    // Each boss's rule for a pencil the spider comes down on: killable (20), always (25), no balloon belly (30).
+    [Theory]
+    [InlineData(20)]
+    [InlineData(25)]
+    [InlineData(30)]
+    public void Job10_WithoutTheSpecialTheSpiderKillsAPencilUnderIt(int level)
+    {
+        using var g = Play(level);
+        ToTheSpider();
+        Finger(1.2f, 13.5f);
+        game.Command("wait 0.3");
+        Finger(1.2f, 11f);
+        WaitFor(() => !Player.GetComponent<Collider2D>().enabled, 6); // dying
+        Assert.True(Spider.localPosition.y < 12f);
+        Assert.False(Bully.isSpideyDead);
         game.Command("wait 4");
-        Assert.False(UIControllerUpgraded.Instance.isRushing);
         Assert.Equal(1, Prefs.GetLifetimeDeathsFromPrefs());
         Assert.Equal(BullyControllerUpgraded.BOSS.normal, Bully.currBoss);
         Assert.Equal(0f, Camera.main.transform.position.y);
-        Assert.DoesNotContain("Level25", Host.LoadedScenes);
-        Assert.Equal(1, Profile("NOT_Dead_25"));
+        Assert.DoesNotContain("Level" + level, Host.LoadedScenes);
+        Assert.Equal(1, Profile("NOT_Dead_" + level));
         Assert.Empty(Host.Errors);
     }
 
@@ -198,17 +221,16 @@ public class BossJobsTests : World
         float turn = spin.rotation.eulerAngles.z;
         game.Command("wait 0.1");
         Assert.NotEqual(turn, spin.rotation.eulerAngles.z);
-        var (spider, set) = ToTheSpider();
+        ToTheSpider();
+        TakeTheSpecial();
         turn = spin.rotation.eulerAngles.z;
         game.Command("wait 0.5");
         Assert.Equal(turn, spin.rotation.eulerAngles.z);
-        Finger(1.5f, 12f);
-        game.Command("wait 1");
+        Finger(-1.5f, 12f);
+        game.Command("wait 0.5");
         Assert.True(Player.ballonBellyOn);
-        spider.transform.localPosition = new Vector3(0, 12.5f, 0);
-        Finger(0f, 13.7f);
-        game.Command("wait 1");
-        Assert.True(Bully.isSpideyDead);
+        Finger(0f, 13.5f);
+        WaitFor(() => Bully.isSpideyDead, 4);
         Assert.Equal(5, Player.playerLife);
 
         WaitFor(() => GameObject.Find("AllLevelCompleted") == null, 20);

@@ -141,26 +141,33 @@ public static partial class Scenes
         }
     }
 
-    // Bosses 4-6: the camera stops at s; the spider hangs above the view until its clip brings it down.
+    // Bosses 4-6: the camera stops at s. The spider hangs above the view, right of the middle lane, and
+    // SpiderClips brings it down to the crushers' height, over a blade; the special is on the left.
     static void SpiderSet(Transform t, float s)
     {
         At("OffenceBullyCamStopper", t, 0, s, null, 0).AddComponent<BoxCollider2D>().Also(b => { b.isTrigger = true; b.size = new Vector2(6, 0.2f); });
         var set = At<BullyOffenseUpgraded>("SpiderSet", t, 0, s - 10, null, 0);
         Transform r = set.transform;
-        var spider = At("Spider", r, 0, 16, null, 0.8f, typeof(Rigidbody2D), typeof(Animator), typeof(UnityArmatureComponent), typeof(SpiderSmasher));
+        var spider = At("Spider", r, 1.2f, 16, null, 0.8f, typeof(Rigidbody2D), typeof(Animator), typeof(UnityArmatureComponent), typeof(SpiderSmasher));
         var killer = At<SpideyKiller>("SpiderWeb", spider.transform, 0, 1.2f, null, 0);
+        killer.gameObject.AddComponent<Rigidbody2D>(); // a body of its own: the web's touches reach SpideyKiller only
         killer.gameObject.AddComponent<BoxCollider2D>().Also(b => { b.isTrigger = true; b.size = new Vector2(2, 1.5f); });
         var crushers = At<Animator>("Crushers", r, 0, 0, null, 0);
-        var killers = new[] { (-2.2f, 15f), (2.2f, 15f), (2.2f, 13f) }.Select((p, i) => At("Crusher" + i, crushers.transform, p.Item1, p.Item2, "BullyComponent", 0.5f)).ToArray();
-        var rotate = At("FastRotate", r, 0, 16, null, 0);
+        var killers = new[] { (-2.2f, 11.5f), (2.4f, 11.5f), (2.4f, 11f) }.Select((p, i) => At("Crusher" + i, crushers.transform, p.Item1, p.Item2, "BullyComponent", 0.5f)).ToArray();
+        At("Blade", r, 1.2f, 7, "BullyComponent");
+        var rotate = At("FastRotate", r, 1.2f, 16, null, 0);
         At("Blade", rotate.transform, -1.2f, 0, "BullyComponent");
         At("Blade", rotate.transform, 1.2f, 0, "BullyComponent");
-        var bellies = new[] { -1.5f, 1.5f }.Select(x => At("BallonBelly", r, x, 12, "BallonBelly").GetComponent<Collider2D>().Also(c => c.enabled = false)).ToArray();
+        var bellies = new[] { 12f, 6.5f }.Select(y => At("BallonBelly", r, -1.5f, y, "BallonBelly").GetComponent<Collider2D>().Also(c => c.enabled = false)).ToArray();
+        var clips = r.gameObject.AddComponent<SpiderClips>();
+        clips.spider = spider.GetComponent<Animator>();
+        clips.crushers = crushers;
+        clips.web = killer;
         spider.GetComponent<UnityArmatureComponent>().armatureName = "Spider";
         Set(spider.GetComponent<SpiderSmasher>(), "spideyKiller", killer);
         Set(spider.GetComponent<SpiderSmasher>(), "bullyOffenseUpgraded", set);
         Set(killer, "bullyOffenseUpgraded", set);
-        Set(set, "specialPowerUp", At("SpecialPowerUp", r, 1.5f, 9));
+        Set(set, "specialPowerUp", At("SpecialPowerUp", r, -1.5f, 9));
         Set(set, "spiderAnim", spider.GetComponent<Animator>());
         Set(set, "otherAnim", crushers);
         Set(set, "fastRotate", rotate);
@@ -168,7 +175,7 @@ public static partial class Scenes
         set.spiderBones = spider.GetComponent<UnityArmatureComponent>();
         Set(set, "spiderReposionedObj", spider);
         Set(set, "bullyKillersReposionedObj", killers);
-        Set(set, "spiderPosIpad", new Vector3(0, 15.5f, 0));
+        Set(set, "spiderPosIpad", new Vector3(1.2f, 15.5f, 0));
         Set(set, "spiderScaleIpad", Vector3.one * 0.85f);
         Set(set, "bullyKillersPosIpad", killers.Select(k => k.transform.localPosition * 0.9f).ToArray());
         Set(set, "bullyKillersScaleIpad", killers.Select(k => Vector3.one * 0.85f).ToArray());
