@@ -245,9 +245,8 @@ public class AudioManagerUpgraded : MonoSingleton<AudioManagerUpgraded>
 
     public bool isPlayingBullyBG()
     {
-        // This checks volume, not isPlaying. A source faded to 0 but still playing reads false,
-        // and a stopped source with volume left above 0 reads true.
-        return BullyAudioSource.volume > 0;
+        // A source faded to 0 but still playing reads false, and so does a stopped source.
+        return BullyAudioSource.isPlaying && BullyAudioSource.volume > 0;
     }
 
     public void PlayBullyMoveSound()
@@ -265,11 +264,12 @@ public class AudioManagerUpgraded : MonoSingleton<AudioManagerUpgraded>
     bool fadeOutBully, fadeInBully;
     /// <summary>
     /// Passing true fades main music down, then brings boss music in. Passing false fades boss
-    /// music out, then main music back up. Calling again mid-fade does not clear a fade-in flag
-    /// that is already set.
+    /// music out, then main music back up. Calling again mid-fade drops a fade-in still under way,
+    /// so it does not pull against the new fade-out.
     /// </summary>
     public void SwitchBGSounds(bool isMain)
     {
+        fadeInMain = fadeInBully = false;
         fadeOutMain = isMain;
         fadeOutBully = !isMain;
     }

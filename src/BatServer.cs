@@ -166,7 +166,7 @@ public class BatServer : MonoSingleton<BatServer>
                 if (www.isNetworkError || www.isHttpError)
                 {
                     Debug.Log(www.error);
-
+                    isConnectedToServer = false;
                 }
                 else
                 {
@@ -263,7 +263,9 @@ public class BatServer : MonoSingleton<BatServer>
         JSONNode Root = JSON.Parse(payload);
         string paylodValue = Root["payload"].Value;
         Debug.Log("notification click : " + paylodValue);
-        MonoSingleton<MixPanelManager>.Instance.TrackNotificationClicks(Convert.ToInt32(paylodValue));
+        int notification;
+        if (int.TryParse(paylodValue, out notification))
+            MonoSingleton<MixPanelManager>.Instance.TrackNotificationClicks(notification);
         Debug.Log("data:" + e.Message.Data);
         Debug.Log("MessageId:" + e.Message.MessageId);
         Debug.Log("MessageType:" + e.Message.MessageType);

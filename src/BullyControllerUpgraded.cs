@@ -169,6 +169,8 @@ public class BullyControllerUpgraded : MonoSingleton <BullyControllerUpgraded>
                         // one frame after the fade reaches zero.
                         if (sprRendDarkBoss2.color.a == 0)
                         {
+                            // The glow may fade slower; the write below must not bring it back.
+                            glowColor.a = 0;
                             ResetBully();
                         }
                         break;

@@ -96,6 +96,7 @@ public class BullyOffenseUpgraded : MonoBehaviour
                         BullyControllerUpgraded.Instance.isSpecialPickedUp = false;
                         specialOn = true;
                         startRegenTimer = true;
+                        regenTimer = powerUpRegenTime;
                         // Freezes the spider animation only if it is at normal speed. TimerEnds
                         // sets the speed back to 1.
                         if (spiderAnim.speed == 1)
@@ -145,6 +146,7 @@ public class BullyOffenseUpgraded : MonoBehaviour
                     if (BullyControllerUpgraded.Instance.isSpecialPickedUp)
                     {
                         startRegenTimer = true;
+                        regenTimer = powerUpRegenTime;
                         BullyControllerUpgraded.Instance.isSpecialPickedUp = false;
                         // Lets SpideyKiller cut the web until TimerEnds clears this.
                         isErasable = true;
@@ -163,6 +165,7 @@ public class BullyOffenseUpgraded : MonoBehaviour
                     if (BullyControllerUpgraded.Instance.isSpecialPickedUp)
                     {
                         startRegenTimer = true;
+                        regenTimer = powerUpRegenTime;
                         BullyControllerUpgraded.Instance.isSpecialPickedUp = false;
                         // Stops the rotation and enables the balloon belly colliders. TimerEnds
                         // restores 800 and disables the colliders.

@@ -38,9 +38,8 @@ public class GearBlade : MonoBehaviour
         {
             if (!MonoSingleton<PlayerControllerUpgraded>.Instance.freezeOn)
             {
-                // Only speed is checked here. moveTowardsSpeed is only restored while speed is
-                // still catching up.
-                if (speed != tempSpeed1)
+                // Both speeds ease back until each is at its own original value.
+                if (speed != tempSpeed1 || moveTowardsSpeed != tempSpeed2)
                 {
                     speed = Mathf.MoveTowards(speed, tempSpeed1, slideSpeed * Time.deltaTime);
                     moveTowardsSpeed = Mathf.MoveTowards(moveTowardsSpeed, tempSpeed2, slideSpeed * Time.deltaTime);
@@ -84,9 +83,8 @@ public class GearBlade : MonoBehaviour
     }
     private int DestinationIndex()
     {
-        // Random.Range with ints excludes the upper bound, so the last remaining index is never
-        // picked. When only one index is left, Count - 1 is 0 and Range returns 0.
-        int index = Random.Range(0, destinationIndices.Count - 1);
+        // Random.Range with ints excludes the upper bound, so Count draws any remaining index.
+        int index = Random.Range(0, destinationIndices.Count);
         int tempIndex = destinationIndices[index];
         destinationIndices.Remove(tempIndex);
         // The pool is refilled once it is empty, which starts a new shuffle cycle.

@@ -6,6 +6,7 @@ public class GetAndSetUIData : MonoBehaviour
     public List<GameObject> uiDataObjs = new List<GameObject>();
     public void RecordAllUIData()
     {
+        uiPresetData.uiDataSet.Clear();
         for(int i=0;i<uiDataObjs.Count;i++)
         {
             UIDatas temp = new UIDatas();

@@ -49,9 +49,9 @@ public class Instantiater : MonoSingleton<Instantiater>
     {
         for (int i = 0; i < eraserMaskObjectsBag.Count; i++)
         {
-            // An entry counts as free only while inactive in the hierarchy. The caller must
+            // An entry counts as free only while it exists and is inactive in the hierarchy. The caller must
             // activate the returned object, or the next call hands back the same one.
-            if (!eraserMaskObjectsBag[i].activeInHierarchy)
+            if (eraserMaskObjectsBag[i] != null && !eraserMaskObjectsBag[i].activeInHierarchy)
             {
                 return eraserMaskObjectsBag[i];
             }
@@ -129,14 +129,14 @@ public class Instantiater : MonoSingleton<Instantiater>
 
     /// <summary>
     /// Runs on player death and on quitting to the menu. It moves pooled objects back under this
-    /// object and deactivates them, so they count as free again. Entries with no parent are left as
-    /// they are.
+    /// object and deactivates them, so they count as free again. Entries with no parent, and entries
+    /// destroyed with a level they were parented to, are left as they are.
     /// </summary>
     private void RestartProcedure()
     {
         for (int i = 0; i < eraserMaskObjectsBag.Count; i++)
         {
-            if (eraserMaskObjectsBag[i].transform.parent != null)
+            if (eraserMaskObjectsBag[i] != null && eraserMaskObjectsBag[i].transform.parent != null)
             {
                 eraserMaskObjectsBag[i].transform.parent = transform;
                 eraserMaskObjectsBag[i].gameObject.SetActive(false);
@@ -144,7 +144,7 @@ public class Instantiater : MonoSingleton<Instantiater>
         }
         for (int i = 0; i < starObjectsBag.Count; i++)
         {
-            if (starObjectsBag[i].transform.parent != null)
+            if (starObjectsBag[i] != null && starObjectsBag[i].transform.parent != null)
             {
                 starObjectsBag[i].transform.parent = transform;
                 starObjectsBag[i].gameObject.SetActive(false);
@@ -152,7 +152,7 @@ public class Instantiater : MonoSingleton<Instantiater>
         }
         for (int i = 0; i < miniStarObjectsBag.Count; i++)
         {
-            if (miniStarObjectsBag[i].transform.parent != null)
+            if (miniStarObjectsBag[i] != null && miniStarObjectsBag[i].transform.parent != null)
             {
                 miniStarObjectsBag[i].transform.parent = transform;
                 miniStarObjectsBag[i].gameObject.SetActive(false);

@@ -12,8 +12,8 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 	{
 		get
 		{
-			instance = instance ?? (FindObjectOfType(typeof(T)) as T);
-            instance = instance ?? new GameObject(typeof(T).ToString(), typeof(T)).GetComponent<T>();
+			if (instance == null) instance = FindObjectOfType(typeof(T)) as T;
+            if (instance == null) instance = new GameObject(typeof(T).ToString(), typeof(T)).GetComponent<T>();
 			
 			return instance;
 		}

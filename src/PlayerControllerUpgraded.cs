@@ -808,12 +808,12 @@ public class PlayerControllerUpgraded : MonoSingleton<PlayerControllerUpgraded>
 		playerTrailRend.enabled = false;
 		
 		currentArmatureComponent.gameObject.SetActive(false);
-		currentArmatureComponent = null;
 
 		fingerPos = Vector2.zero;
 		canPause = canMove = false;
 		isLightningUsed = false;
 		PowerUpDiffuse();
+		currentArmatureComponent = null;
 		
 		// The one-run boosts are reverted here, and their saved values are zeroed so they do not
 		// carry into the next run.

@@ -346,9 +346,9 @@ public class PlayerPrefsController : MonoSingleton<PlayerPrefsController>
     /// </summary>
     public void SaveTimeStampToPrefs(double timeStamp)
     {
-        // Stored as text because the store has no double setter. ToString uses the current
-        // culture, so the reader must parse with the same culture.
-        ZPlayerPrefs.SetString("TimeStamp", timeStamp.ToString());
+        // Stored as text because the store has no double setter, in the invariant culture, as the
+        // reader parses it.
+        ZPlayerPrefs.SetString("TimeStamp", timeStamp.ToString(System.Globalization.CultureInfo.InvariantCulture));
         ZPlayerPrefs.Save();
     }
 
@@ -359,7 +359,7 @@ public class PlayerPrefsController : MonoSingleton<PlayerPrefsController>
     {
         // With no saved value this parses "0" and returns 0. RewardController treats 0 as "never
         // claimed".
-        return Double.Parse(ZPlayerPrefs.GetString("TimeStamp", "" + 0));
+        return Double.Parse(ZPlayerPrefs.GetString("TimeStamp", "" + 0), System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>

@@ -54,6 +54,7 @@ public class RewardController : MonoBehaviour
     private double savedDate;
 
     int rewardInt;
+    bool streakContinues;
 
     public TextMeshProUGUI dailyRewardTimerText;
     public TextMeshProUGUI nextProgressLevelText;
@@ -178,23 +179,19 @@ public class RewardController : MonoBehaviour
             {
                 isRewardAvailable = true;
 
-                MonoSingleton<CloudOnceController>.Instance.SetStreakint(true);
+                streakContinues = true;
 
                 rewardInt = rewardInt == 7 ? 1 : rewardInt + 1;
 
-                MonoSingleton<CloudOnceController>.Instance.SetDailyRewardInt(rewardInt);
-                // The new timestamp is written on detection, before the claim, so running the
-                // check again in the same window will not advance the day twice.
-                MonoSingleton<CloudOnceController>.Instance.SetLastDateTime(currentDate);
+                // Nothing is stored until the claim, so running the check again, or in the next
+                // run, finds the same day still due.
                 UpdateDayNumber(false);
             }
             else if (currentDate >= savedDate + time2)
             {
                 rewardInt = 1;
                 isRewardAvailable = true;
-                MonoSingleton<CloudOnceController>.Instance.SetStreakint(false);
-                MonoSingleton<CloudOnceController>.Instance.SetDailyRewardInt(1);
-                MonoSingleton<CloudOnceController>.Instance.SetLastDateTime(currentDate);
+                streakContinues = false;
                 UpdateDayNumber(false);
             }
             else
@@ -221,12 +218,14 @@ public class RewardController : MonoBehaviour
 
         MenuAnimator.SetFloat("DailyRewardNetCheck", 1);
 
-
+        dailyRewardClaimButton.interactable = false;
 
         yield return MonoSingleton<BatServer>.Instance.GetTime();
 
+        MonoSingleton<CloudOnceController>.Instance.SetStreakint(streakContinues);
+        MonoSingleton<CloudOnceController>.Instance.SetDailyRewardInt(rewardInt);
         // Reads the day back from the cloud store, so CheckForRewardEnumerator must already have
-        // stored the day in 1..7, or the index falls outside dailyRewardAmount.
+        // found the day in 1..7, or the index falls outside dailyRewardAmount.
         MonoSingleton<UIControllerUpgraded>.Instance.gems += dailyRewardAmount[MonoSingleton<CloudOnceController>.Instance.GetDailyRewardInt() - 1];
 
         MonoSingleton<MixPanelManager>.Instance.TotalGemsCollected(dailyRewardAmount[MonoSingleton<CloudOnceController>.Instance.GetDailyRewardInt() - 1]);
@@ -245,7 +244,6 @@ public class RewardController : MonoBehaviour
 
         runDailyRewardTimer = true;
 
-        dailyRewardClaimButton.interactable = false;
         isRewardAvailable = false;
 
         // A progress reward held back while the daily one was showing is surfaced now; otherwise
@@ -302,9 +300,8 @@ public class RewardController : MonoBehaviour
         // missed milestones come out one at a time.
         if (completedLevels > rewardsClaimed)
         {
-            // The claimed count is advanced before the player presses claim, and the claim handler
-            // indexes with GetRewardInt() - 1.
-            MonoSingleton<CloudOnceController>.Instance.SetRewardInt(rewardsClaimed + 1);
+            // The claimed count is advanced by the claim handler, which then indexes with
+            // GetRewardInt() - 1.
             exitRewardPanelButton.interactable = false;
             progressRewardClaimButton.gameObject.SetActive(true);
             lockRewardPanel = true;
@@ -338,6 +335,7 @@ public class RewardController : MonoBehaviour
 
     public void ClickProgressRewardClaimButton()
     {
+        MonoSingleton<CloudOnceController>.Instance.SetRewardInt(MonoSingleton<CloudOnceController>.Instance.GetRewardInt() + 1);
         progressCircles[MonoSingleton<CloudOnceController>.Instance.GetRewardInt() - 1].transform.GetChild(0).gameObject.SetActive(false);
         progressCircles[MonoSingleton<CloudOnceController>.Instance.GetRewardInt() - 1].transform.GetChild(1).gameObject.SetActive(true);
 
@@ -384,6 +382,9 @@ public class RewardController : MonoBehaviour
     IEnumerator CollectRewardEnumerator()
     {
         yield return CheckForRewardEnumerator();
+
+        if (!isRewardAvailable)
+            yield break;
 
         MenuAnimator.SetFloat("DailyRewardNetCheck", 0);
 

@@ -49,6 +49,7 @@ public class TimeFetcher : MonoBehaviour
                 {
                     Debug.Log(www.error);
                     isTimeReceived = false;
+                    webString = null;
                 }
                 else
                 {

@@ -12,7 +12,7 @@ public class Utility : MonoBehaviour
 
     public static bool VectorApproximation(Vector2 a, Vector2 b, float tolerance)
     {
-        if (Mathf.Abs(a.x - b.x) < tolerance || Mathf.Abs(a.y - b.y) < tolerance)
+        if (Mathf.Abs(a.x - b.x) < tolerance && Mathf.Abs(a.y - b.y) < tolerance)
             return true;
         return false;
     }
@@ -48,7 +48,7 @@ public class Utility : MonoBehaviour
         string data = string.Empty;
         while (!reader.EndOfStream)
         {
-            data += reader.ReadLine();
+            data += reader.ReadToEnd();
         }
         reader.Close();
 

@@ -189,6 +189,24 @@ public class BossJobsTests : World
         SpiderGoneCameraOn();
     }
 
+    [Fact]
+    public void Job10_ASpecialTakenLateStillLastsSevenSecondsFromItsTake()
+    {
+        using var g = Play(30);
+        var spin = GameObject.Find("FastRotate").transform;
+        ToTheSpider();
+        game.Command("wait 4");
+        TakeTheSpecial();
+        Finger(0f, 6f); // away, so the special is not taken again when it comes back
+        float turn = spin.rotation.eulerAngles.z;
+        game.Command("wait 5");
+        Assert.Equal(turn, spin.rotation.eulerAngles.z);
+        Assert.True(GameObject.Find("SpecialPowerUp") == null);
+        game.Command("wait 2.5");
+        Assert.True(GameObject.Find("SpecialPowerUp") != null);
+        Assert.NotEqual(turn, spin.rotation.eulerAngles.z);
+    }
+
     // Each boss's rule for a pencil the spider comes down on: killable (20), always (25), no balloon belly (30).
     [Theory]
     [InlineData(20)]

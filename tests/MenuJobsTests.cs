@@ -163,7 +163,7 @@ public class MenuJobsTests : World
         Assert.Equal("Claim 10*", Text("claimDailyRewardButtonText"));
         Assert.False(Named<Button>("RewardsBackButton").interactable);
 
-        Run("tap DailyClaimButton", "wait 1");
+        Run("tap DailyClaimButton", "tap DailyClaimButton", "wait 1");
         Assert.Equal(10, Gems);
         Assert.Equal((T0 - DateTime.UnixEpoch).TotalSeconds, Prefs.GetTimeStampFromPrefs());
         Assert.StartsWith("23:59:5", Text("dailyRewardTimerText"));
@@ -176,6 +176,12 @@ public class MenuJobsTests : World
         Assert.False(Reward.isRewardAvailable);
         Assert.StartsWith("11:59:5", Text("dailyRewardTimerText"));
 
+        // The countdown runs out while the server's clock says it is not due yet: the claim stays shut.
+        now = T0.AddHours(24).AddSeconds(-3);
+        Run("tap RewardsButton", "wait 4");
+        Assert.False(Reward.isRewardAvailable);
+        Assert.Null(GameObject.Find("DailyClaimButton"));
+
         Host.Offline = true;
         Run("tap RewardsButton");
         Assert.Equal(2f, MenuAnim.GetFloat("DailyRewardNetCheck"));
@@ -187,8 +193,11 @@ public class MenuJobsTests : World
     public void DailyReward_StreakAdvancesInsideTheWindow_WrapsAfterDay7_ResetsAfterIt()
     {
         Start("p1");
+        Start("p1", restart: true); // closed before claiming: the day is still due
+        Assert.True(Reward.isRewardAvailable);
         Run("tap DailyClaimButton", "wait 0.5");
         int gems = Gems;
+        Assert.Equal(Reward.dailyRewardAmount[0], gems);
         for (int day = 2; day <= 8; day++)
         {
             now = T0.AddHours(25 * (day - 1));
@@ -205,6 +214,7 @@ public class MenuJobsTests : World
         using var h = Start("p1", restart: true);
         Assert.True(Reward.isRewardAvailable);
         Assert.Equal("1", Text("dailyRewardNumberText"));
+        Run("tap DailyClaimButton", "wait 0.5");
         Assert.Equal(1, CloudOnceController.Instance.GetStreakInt());
         Assert.Empty(Host.Errors);
     }
@@ -212,7 +222,8 @@ public class MenuJobsTests : World
     [Fact]
     public void Job16_ProgressReward_EveryFiveLevels_ClaimedOneAtATime()
     {
-        using var h = Start(seed: p => p.SaveLocalProgressIntToPrefs(12));
+        Start(seed: p => p.SaveLocalProgressIntToPrefs(12));
+        using var h = Start(restart: true); // closed before claiming
         Assert.True(Reward.isProgressRewardAvailable);
         Assert.Equal(2f, Named<Slider>("LevelProgressSlider").value);
         Assert.Equal("Claim 50*", Text("claimProgressRewardButtonText"));

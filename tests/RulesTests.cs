@@ -245,3 +245,64 @@ public class TheKisserTests : RushWorld
         Assert.Empty(Host.Errors);
     }
 }
+
+public class GearBladeTests : RushWorld
+{
+    [Fact]
+    public void AfterAFreezeTheMoveSpeedComesBackAsWellAsTheSpin()
+    {
+        PlayerControllerUpgraded player = null;
+        GearBlade blade = null;
+        Scene(() =>
+        {
+            player = Player();
+            Ui();
+            blade = Make<GearBlade>();
+            blade.speed = 1;
+            blade.moveTowardsSpeed = 5;
+            blade.position = new Transform[4];
+            for (int i = 0; i < 4; i++) blade.position[i] = new GameObject("Position" + (i + 1)).transform;
+        });
+        player.freezeOn = true;
+        Host.Run(0.5f);
+        Assert.Equal(0, blade.moveTowardsSpeed);
+        player.freezeOn = false;
+        Host.Run(0.5f);
+        Assert.Equal(1, blade.speed);
+        Assert.Equal(5, blade.moveTowardsSpeed);
+    }
+}
+
+public class StarFlightTests : RushWorld
+{
+    [Fact]
+    public void AStarFliesOnUntilItReachesTheCornerNotWhenOneAxisLinesUp()
+    {
+        StarMovesToTarget star = null;
+        Scene(() =>
+        {
+            PlayerControllerUpgraded player = Player();
+            Ui();
+            player.starCornerPos = new GameObject("StarCorner");
+            player.starCornerPos.transform.position = new Vector3(0, 5, 0);
+            star = Make<StarMovesToTarget>("Star");
+            star.transform.position = new Vector3(0, -3, 0);
+        });
+        Host.Run(0.3f);
+        Assert.True(star.gameObject.activeSelf);
+        Host.Run(0.6f);
+        Assert.False(star.gameObject.activeSelf);
+    }
+}
+
+public class MonoSingletonTests : World
+{
+    [Fact]
+    public void ADestroyedInstanceIsLookedUpAgain()
+    {
+        TextManager first = TextManager.Instance;
+        UnityEngine.Object.Destroy(first.gameObject);
+        TextManager second = Make<TextManager>();
+        Assert.Same(second, TextManager.Instance);
+    }
+}

@@ -215,6 +215,23 @@ public class RunJobsTests : World
     }
 
     [Fact]
+    public void Pencil7GoingHomeDuringABalloonBellyPutsItsArmatureBack()
+    {
+        using var game = Run(7, pencil: 7);
+        Chase(8, () => Player.ballonBellyOn, "BallonBelly");
+        var armature = Get<System.Collections.Generic.List<DragonBones.UnityArmatureComponent>>(Instantiater.Instance, "armatureComponents")[7];
+        Assert.Equal(0.5f, armature.animation.timeScale);
+        game.Command("lift");
+        game.Command("wait 1.1");
+        Assert.True(game.Tap("PauseHomeButton"));
+        game.Command("wait 3");
+        Assert.Contains("Menu2.0", Host.LoadedScenes);
+        Assert.Equal(1f, armature.animation.timeScale);
+        Assert.Equal("mainanim", armature.animation.lastAnimationState.name);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void ALiftedFingerPausesAfterASecondAndThePausePanelResumesMutesAndGoesHome()
     {
         using var game = Run(1);

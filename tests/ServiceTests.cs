@@ -158,6 +158,12 @@ public class ServiceTests : World
         Assert.Equal("null", PlayerPrefsController.Instance.GetAuthorizationToken());
         Assert.False(bat.isConnectedToServer);
 
+        // Connected before, the server's time now fails: the old time is not taken as current.
+        bat.isConnectedToServer = true;
+        bat.StartCoroutine(bat.GetTime());
+        Host.Step(10);
+        Assert.False(bat.isConnectedToServer);
+
         Host.Offline = true;
         bat.isConnectedToServer = true;
         bat.cloudOnceValuesReceivedCheck = false;
@@ -202,6 +208,12 @@ public class ServiceTests : World
         Assert.True(fetcher.isTimeReceived);
         Assert.True(fetcher.dateTimeCheckFromServer);
         Assert.Equal(ServerUnix, fetcher.GetDateTime());
+
+        // A later failure is not read as the old time.
+        Set(fetcher, "_url", server.Url + "/game/missing.php");
+        fetcher.GetCurrentTime();
+        Host.Step(3);
+        Assert.False(fetcher.isTimeReceived);
 
         Host.Offline = true;
         fetcher.GetCurrentTime();

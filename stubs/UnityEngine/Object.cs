@@ -47,12 +47,16 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     }
 
+    // Unity's error for a member of a destroyed object.
+    public class MissingReferenceException : Exception { public MissingReferenceException(string message) : base(message) { } }
+
     public class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
         internal string scene;
-        public Transform transform { get; private set; }
+        Transform tf;
+        public Transform transform { get { if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it: " + name); return tf; } private set { tf = value; } }
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
