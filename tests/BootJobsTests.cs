@@ -29,7 +29,7 @@ public class BootJobsTests : World
     }
 
     [Fact]
-    public void Job1_SplashWaitsItsVideo_LoaderThenMenu_LoaderLeavesASecondAfterTheMenuIsReady()
+    public void SplashWaitsItsVideo_LoaderThenMenu_LoaderLeavesASecondAfterTheMenuIsReady()
     {
         using var host = Start();
         host.Command("touch 500 500");
@@ -66,7 +66,7 @@ public class BootJobsTests : World
     }
 
     [Fact]
-    public void Job2_TokenRegistersWithTheServer_PushCountsAClick_LinkIsReceived()
+    public void TokenRegistersWithTheServer_PushCountsAClick_LinkIsReceived()
     {
         using var host = Start("ada");
         host.Command("wait 0.5");
@@ -84,7 +84,7 @@ public class BootJobsTests : World
     }
 
     [Fact]
-    public void Job20_FacebookActivatesOnStartAndOnResumeOnly()
+    public void FacebookActivatesOnStartAndOnResumeOnly()
     {
         using var host = Start();
         host.Command("wait 0.1");
@@ -97,7 +97,7 @@ public class BootJobsTests : World
     }
 
     [Fact]
-    public void Job21_TimeFetcherReadsTheServersTime()
+    public void TimeFetcherReadsTheServersTime()
     {
         using var host = Start();
         var now = new DateTime(2025, 1, 2, 3, 4, 5, DateTimeKind.Utc);
@@ -109,7 +109,7 @@ public class BootJobsTests : World
     }
 
     [Fact]
-    public void Job23_FilesUnderPersistentData_UiLayoutRecorded_CameraScaleMatchesTheGameCamera()
+    public void FilesUnderPersistentData_UiLayoutRecorded_CameraScaleMatchesTheGameCamera()
     {
         using var host = Start();
         Assert.Null(Utility.LoadData("notes.txt"));

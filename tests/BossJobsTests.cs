@@ -6,7 +6,7 @@ using mixpanel;
 using UnityEngine;
 using Xunit;
 
-// Jobs 9, 10, 12 and 19 from the example's scenes: hazards and freeze, the bosses, finishing the game, analytics in play.
+// From the example's scenes: hazards and freeze, the bosses, finishing the game, analytics in play.
 public class BossJobsTests : World
 {
     GameHost game;
@@ -60,7 +60,7 @@ public class BossJobsTests : World
     }
 
     [Fact]
-    public void Job9_HazardsMoveInARunEaseToAStopUnderATakenFreezeAndAPowerUpIsPlacedAtRandom()
+    public void HazardsMoveInARunEaseToAStopUnderATakenFreezeAndAPowerUpIsPlacedAtRandom()
     {
         using var g = Play(8);
         var movers = Movers(GameObject.Find("Level8"));
@@ -96,7 +96,7 @@ public class BossJobsTests : World
     }
 
     [Fact]
-    public void Job10_BossesOneToThreeComeInOnTheirLevelAndGoOutOnTheNext()
+    public void BossesOneToThreeComeInOnTheirLevelAndGoOutOnTheNext()
     {
         using var g = Play(5);
         var boss1 = Get<GameObject>(Bully, "boss1").transform;
@@ -159,7 +159,7 @@ public class BossJobsTests : World
     }
 
     [Fact]
-    public void Job10_Spider20_TheSpecialFreezesTheSpiderWhileDownAndTheCrushersKillIt()
+    public void Spider20_TheSpecialFreezesTheSpiderWhileDownAndTheCrushersKillIt()
     {
         using var g = Play(20);
         var spider = ToTheSpider();
@@ -176,7 +176,7 @@ public class BossJobsTests : World
     }
 
     [Fact]
-    public void Job10_Spider25_TheSpecialLetsThePencilCutTheWebAndTheSpiderFallsToItsDeath()
+    public void Spider25_TheSpecialLetsThePencilCutTheWebAndTheSpiderFallsToItsDeath()
     {
         using var g = Play(25);
         var spider = ToTheSpider();
@@ -190,7 +190,7 @@ public class BossJobsTests : World
     }
 
     [Fact]
-    public void Job10_ASpecialTakenLateStillLastsSevenSecondsFromItsTake()
+    public void ASpecialTakenLateStillLastsSevenSecondsFromItsTake()
     {
         using var g = Play(30);
         var spin = GameObject.Find("FastRotate").transform;
@@ -212,7 +212,7 @@ public class BossJobsTests : World
     [InlineData(20)]
     [InlineData(25)]
     [InlineData(30)]
-    public void Job10_WithoutTheSpecialTheSpiderKillsAPencilUnderIt(int level)
+    public void WithoutTheSpecialTheSpiderKillsAPencilUnderIt(int level)
     {
         using var g = Play(level);
         ToTheSpider();
@@ -232,7 +232,7 @@ public class BossJobsTests : World
     }
 
     [Fact]
-    public void Job10and12_Spider30_TheSpecialStopsTheSpinABalloonBellyKillsTheSpiderAndTheGameCompletes()
+    public void Spider30_TheSpecialStopsTheSpinABalloonBellyKillsTheSpiderAndTheGameCompletes()
     {
         using var g = Play(30, "p1");
         var spin = GameObject.Find("FastRotate").transform;
@@ -268,7 +268,7 @@ public class BossJobsTests : World
     }
 
     [Fact]
-    public void Job19_QuittingARunSendsItsLevelRecordsPencilUseAndPlayTimeOnce()
+    public void QuittingARunSendsItsLevelRecordsPencilUseAndPlayTimeOnce()
     {
         using var g = Play(1);
         game.Command("wait 12");

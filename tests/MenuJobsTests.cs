@@ -11,7 +11,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// The menu's jobs (3, 13-17, 19) through the example's scenes, as a player drives them.
+// The menu's jobs through the example's scenes, as a player drives them.
 public class MenuJobsTests : World
 {
     static readonly DateTime T0 = new DateTime(2024, 5, 1, 12, 0, 0, DateTimeKind.Utc);
@@ -52,7 +52,7 @@ public class MenuJobsTests : World
     void Run(params string[] lines) { foreach (string line in lines) host.Command(line); }
 
     [Fact]
-    public void Job3_MenuShowsSavedProgress_SignedInCloudAndDeviceMerge()
+    public void MenuShowsSavedProgress_SignedInCloudAndDeviceMerge()
     {
         Directory.CreateDirectory(Path.Combine(Root, "cloud"));
         File.WriteAllText(Path.Combine(Root, "cloud", "p1.json"), """{"Variables":{"Assignments":90,"MaxLevel":5,"TutorialInt":1,"PencilInt2":1}}""");
@@ -83,7 +83,7 @@ public class MenuJobsTests : World
     }
 
     [Fact]
-    public void Job13_Skins_SwipeBuyWhenAffordableSelectOwned_RateFollows()
+    public void Skins_SwipeBuyWhenAffordableSelectOwned_RateFollows()
     {
         using var h = Start(seed: p => p.SaveAssignmentsToPrefs(60));
         Run("tap SkinsButton");
@@ -115,7 +115,7 @@ public class MenuJobsTests : World
     }
 
     [Fact]
-    public void Job14_Store_PricesBillingPaidPurchasesAddOnsAndOffline()
+    public void Store_PricesBillingPaidPurchasesAddOnsAndOffline()
     {
         using var h = Start();
         Run("tap StoreButton");
@@ -155,7 +155,7 @@ public class MenuJobsTests : World
     }
 
     [Fact]
-    public void Job15_DailyReward_DueOnFirstRun_ClaimAddsGems_ThenCountdown_OfflineState()
+    public void DailyReward_DueOnFirstRun_ClaimAddsGems_ThenCountdown_OfflineState()
     {
         using var h = Start();
         Assert.True(Reward.isRewardAvailable);
@@ -220,7 +220,7 @@ public class MenuJobsTests : World
     }
 
     [Fact]
-    public void Job16_ProgressReward_EveryFiveLevels_ClaimedOneAtATime()
+    public void ProgressReward_EveryFiveLevels_ClaimedOneAtATime()
     {
         Start(seed: p => p.SaveLocalProgressIntToPrefs(12));
         using var h = Start(restart: true); // closed before claiming
@@ -242,7 +242,7 @@ public class MenuJobsTests : World
     }
 
     [Fact]
-    public void Job17_SettingsAndPanels_MuteKept_Panels_Rate_FollowUs_BackKey_Exit()
+    public void SettingsAndPanels_MuteKept_Panels_Rate_FollowUs_BackKey_Exit()
     {
         Start("p1");
         // The daily reward panel ignores the back key until its reward is claimed.
@@ -284,7 +284,7 @@ public class MenuJobsTests : World
     }
 
     [Fact]
-    public void Job19_MenuAnalytics_ProfileScreenTimesStoreOpensPurchases()
+    public void MenuAnalytics_ProfileScreenTimesStoreOpensPurchases()
     {
         using var h = Start(seed: p => p.SaveAssignmentsToPrefs(30));
         Assert.StartsWith("Offline User _", (string)Profile("$name"));

@@ -6,7 +6,7 @@ using DragonBones;
 using UnityEngine;
 using Xunit;
 
-// Jobs 4, 5 and 22 from the example's scenes: the tutorial, playing a level, the haptics sample.
+// From the example's scenes: the tutorial, playing a level, the haptics sample.
 public class PlayJobsTests : World
 {
     GameHost Game(string player = null, string scene = "Boot") => new GameHost(new GameHost.Options

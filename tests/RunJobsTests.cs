@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 6, 7, 8 and 11 from the example's scenes: stars, obstacles and death, power-ups, pause.
+// From the example's scenes: stars, obstacles and death, power-ups, pause.
 public class RunJobsTests : World
 {
     static PlayerPrefsController Prefs => Object.FindObjectOfType<PlayerPrefsController>();
