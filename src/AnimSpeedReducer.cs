@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class AnimSpeedReducer : MonoBehaviour
 {
-    private float tempSpeed;
+    private float initSpeed;
     private float slideSpeed = 10;
     private Animator anim;
 
@@ -14,7 +14,7 @@ public class AnimSpeedReducer : MonoBehaviour
     {
         anim = GetComponent<Animator>();
         // Keeps the speed set at authoring time, so freezing can be undone.
-        tempSpeed = anim.speed;
+        initSpeed = anim.speed;
     }
 
     void Update()
@@ -23,11 +23,11 @@ public class AnimSpeedReducer : MonoBehaviour
         {
             if (!MonoSingleton<PlayerControllerUpgraded>.Instance.freezeOn)
             {
-                if (anim.speed != tempSpeed)
+                if (anim.speed != initSpeed)
                 {
                     // Eases the speed by up to 10 per second instead of snapping it, so hazards
                     // speed back up smoothly.
-                    anim.speed = Mathf.MoveTowards(anim.speed, tempSpeed, slideSpeed * Time.deltaTime);
+                    anim.speed = Mathf.MoveTowards(anim.speed, initSpeed, slideSpeed * Time.deltaTime);
                 }
             }
             else

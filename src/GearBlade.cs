@@ -16,13 +16,13 @@ public class GearBlade : MonoBehaviour
     List<int> destinationIndices = new List<int>();
     bool moveBlade1, moveBlade2, moveBlade3, moveBlade4;
     bool atStart;
-    float tempSpeed1, tempSpeed2;
+    float initSpeed, initMoveTowardsSpeed;
     float slideSpeed = 100;
 
     void Start()
     {
-        tempSpeed1 = speed;
-        tempSpeed2 = moveTowardsSpeed;
+        initSpeed = speed;
+        initMoveTowardsSpeed = moveTowardsSpeed;
         for (int i = 0; i < 4; i++)
         {
             destinationIndices.Add(i);
@@ -39,10 +39,10 @@ public class GearBlade : MonoBehaviour
             if (!MonoSingleton<PlayerControllerUpgraded>.Instance.freezeOn)
             {
                 // Both speeds ease back until each is at its own original value.
-                if (speed != tempSpeed1 || moveTowardsSpeed != tempSpeed2)
+                if (speed != initSpeed || moveTowardsSpeed != initMoveTowardsSpeed)
                 {
-                    speed = Mathf.MoveTowards(speed, tempSpeed1, slideSpeed * Time.deltaTime);
-                    moveTowardsSpeed = Mathf.MoveTowards(moveTowardsSpeed, tempSpeed2, slideSpeed * Time.deltaTime);
+                    speed = Mathf.MoveTowards(speed, initSpeed, slideSpeed * Time.deltaTime);
+                    moveTowardsSpeed = Mathf.MoveTowards(moveTowardsSpeed, initMoveTowardsSpeed, slideSpeed * Time.deltaTime);
 
                 }
             }

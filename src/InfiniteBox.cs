@@ -7,7 +7,7 @@ public class InfiniteBox : MonoBehaviour
     public float initPosition;
     public float relocationPosition;
     public bool movingLeft;
-    float tempSpeed;
+    float initSpeed;
     private List<GameObject> activeBoxBag = new List<GameObject>();
     public List<GameObject> infiniteBoxPooler = new List<GameObject>();
     float slideSpeed = 100f;
@@ -22,7 +22,7 @@ public class InfiniteBox : MonoBehaviour
         }
 
         // Keeps the Inspector speed so scrolling can ease back to it after a freeze.
-        tempSpeed = speed;
+        initSpeed = speed;
     }
 
     // Update is called once per frame
@@ -30,9 +30,9 @@ public class InfiniteBox : MonoBehaviour
     {
         if (MonoSingleton<UIControllerUpgraded>.Instance.isRushing)
         {
-            if(!MonoSingleton<PlayerControllerUpgraded>.Instance.freezeOn && speed != tempSpeed)
+            if(!MonoSingleton<PlayerControllerUpgraded>.Instance.freezeOn && speed != initSpeed)
             {
-                speed = Mathf.MoveTowards(speed, tempSpeed, slideSpeed * Time.deltaTime);
+                speed = Mathf.MoveTowards(speed, initSpeed, slideSpeed * Time.deltaTime);
             }
             else if (MonoSingleton<PlayerControllerUpgraded>.Instance.freezeOn)
             {

@@ -10,22 +10,22 @@ public class JustRotate : MonoBehaviour
 
 	public float speed;
 
-	private float tempSpeed;
+	private float initSpeed;
 	
 	float slideSpeed = 100.0f;
 	
 	void Awake()
 	{
 		// The Inspector speed is the rest value that speed eases back to once a freeze ends.
-		tempSpeed = speed;
+		initSpeed = speed;
 	}
 
 	void Update ()
 	{
 
-		if(!PlayerControllerUpgraded.Instance.freezeOn && speed != tempSpeed)
+		if(!PlayerControllerUpgraded.Instance.freezeOn && speed != initSpeed)
         {
-            speed  = Mathf.MoveTowards(speed, tempSpeed,slideSpeed * Time.deltaTime);
+            speed  = Mathf.MoveTowards(speed, initSpeed,slideSpeed * Time.deltaTime);
         }
         else if(PlayerControllerUpgraded.Instance.freezeOn)
         {

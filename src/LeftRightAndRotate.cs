@@ -13,7 +13,7 @@ public class LeftRightAndRotate : MonoBehaviour
 
 	bool moveLeft, moveRight;
 
-	private float tempSpeed;
+	private float initSpeed;
 
 	float slideSpeed;
 
@@ -23,7 +23,7 @@ public class LeftRightAndRotate : MonoBehaviour
 		// each step can overshoot a bound by up to one frame's move.
 		moveRight = true;
 		slideSpeed = 100.0f;
-		tempSpeed = speed;
+		initSpeed = speed;
 	}
 
 	
@@ -55,9 +55,9 @@ public class LeftRightAndRotate : MonoBehaviour
 
 			// The freeze slows only the sideways speed. Rotation keeps using rotateSpeed, which
 			// never eases.
-			if(!PlayerControllerUpgraded.Instance.freezeOn && speed != tempSpeed)
+			if(!PlayerControllerUpgraded.Instance.freezeOn && speed != initSpeed)
 			{
-				speed  = Mathf.MoveTowards(speed, tempSpeed,slideSpeed * Time.deltaTime);
+				speed  = Mathf.MoveTowards(speed, initSpeed,slideSpeed * Time.deltaTime);
 			}
 			else if(PlayerControllerUpgraded.Instance.freezeOn)
 			{

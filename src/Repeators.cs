@@ -26,13 +26,13 @@ public class Repeators : MonoBehaviour
 	[Space(10)]
 	public List<RepeatorChildren> repeatorChildrenBag = new List<RepeatorChildren>();
 
-	private float tempSpeed;
+	private float initSpeed;
 
     float slideSpeed = 100.0f;
 
     void Awake()
 	{
-		tempSpeed = speed;
+		initSpeed = speed;
 	}
 
 	void Update ()
@@ -90,9 +90,9 @@ public class Repeators : MonoBehaviour
 				}
 			}
 
-			if(!PlayerControllerUpgraded.Instance.freezeOn && speed != tempSpeed)
+			if(!PlayerControllerUpgraded.Instance.freezeOn && speed != initSpeed)
 			{
-				speed  = Mathf.MoveTowards(speed, tempSpeed,slideSpeed * Time.deltaTime);
+				speed  = Mathf.MoveTowards(speed, initSpeed,slideSpeed * Time.deltaTime);
 			}
 			else if(PlayerControllerUpgraded.Instance.freezeOn)
 			{

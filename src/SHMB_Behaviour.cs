@@ -17,12 +17,12 @@ public class SHMB_Behaviour : MonoBehaviour
 
 	public float leftCeilValue;
 	public float rightCeilValue;
-	private float tempSpeed;
+	private float initSpeed;
 	float slideSpeed = 100.0f;
 
     void Awake()
 	{
-		tempSpeed = speed;
+		initSpeed = speed;
 	}
 
 	void  Update ()
@@ -50,9 +50,9 @@ public class SHMB_Behaviour : MonoBehaviour
 
 				// Speed changes by at most 100 per second toward zero during a freeze and back to
 				// the Inspector value after it.
-				if(!PlayerControllerUpgraded.Instance.freezeOn && speed != tempSpeed)
+				if(!PlayerControllerUpgraded.Instance.freezeOn && speed != initSpeed)
 				{
-					speed  = Mathf.MoveTowards(speed, tempSpeed,slideSpeed * Time.deltaTime);
+					speed  = Mathf.MoveTowards(speed, initSpeed,slideSpeed * Time.deltaTime);
 				}
 				else if(PlayerControllerUpgraded.Instance.freezeOn)
 				{

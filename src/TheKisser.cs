@@ -32,7 +32,7 @@ public class TheKisser : MonoBehaviour
 	private Vector3 maxDistance;
 	private float currDistance;
 
-	private float tempSpeed;
+	private float initTravelLength;
 
 	void Awake()
 	{
@@ -41,7 +41,7 @@ public class TheKisser : MonoBehaviour
 		var parentObj = transform.parent.gameObject;
 		justRotateBag = parentObj.GetComponentsInChildren<JustRotate>();
 
-		tempSpeed = travelLength;
+		initTravelLength = travelLength;
 
 		var initSpeedval = justRotateBag[0] as JustRotate;
 		initSpeed = initSpeedval.speed;
@@ -52,9 +52,9 @@ public class TheKisser : MonoBehaviour
 		if(UIControllerUpgraded.Instance.isRushing)
 		{
 			// A freeze shrinks travelLength toward zero, so the trip gets shorter.
-			if(!PlayerControllerUpgraded.Instance.freezeOn && travelLength != tempSpeed)
+			if(!PlayerControllerUpgraded.Instance.freezeOn && travelLength != initTravelLength)
 			{
-				travelLength  = Mathf.MoveTowards(travelLength, tempSpeed,slideSpeed * Time.deltaTime);
+				travelLength  = Mathf.MoveTowards(travelLength, initTravelLength,slideSpeed * Time.deltaTime);
 			}
 			else if(PlayerControllerUpgraded.Instance.freezeOn)
 			{

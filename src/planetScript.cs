@@ -7,13 +7,13 @@ public class planetScript : MonoBehaviour
 
 	public float speed = 100f;
 
-	private float tempSpeed;
+	private float initSpeed;
 
 	float slideSpeed = 100.0f;
 
     void Awake()
 	{
-		tempSpeed = speed;
+		initSpeed = speed;
 	}
     
 
@@ -26,9 +26,9 @@ public class planetScript : MonoBehaviour
 			transform.RotateAround(star.transform.position, transform.forward, speed * Time.deltaTime);  
 
 			// Speed changes by at most 100 per second, both when stopping and when recovering.
-			if(!PlayerControllerUpgraded.Instance.freezeOn && speed != tempSpeed)
+			if(!PlayerControllerUpgraded.Instance.freezeOn && speed != initSpeed)
 			{
-				speed  = Mathf.MoveTowards(speed, tempSpeed,slideSpeed * Time.deltaTime);
+				speed  = Mathf.MoveTowards(speed, initSpeed,slideSpeed * Time.deltaTime);
 			}
 			else if(PlayerControllerUpgraded.Instance.freezeOn)
 			{

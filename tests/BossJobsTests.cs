@@ -69,7 +69,7 @@ public class BossJobsTests : World
         game.Command("wait 1");
         Assert.All(Moved(movers), Assert.True);
         var boxes = GameObject.Find("Level8").GetComponentsInChildren<InfiniteBox>();
-        for (int i = 0; i < 2; i++, Host.Step()) Assert.All(boxes, b => Assert.Equal(Get<float>(b, "tempSpeed"), b.speed)); // full speed until a freeze
+        for (int i = 0; i < 2; i++, Host.Step()) Assert.All(boxes, b => Assert.Equal(Get<float>(b, "initSpeed"), b.speed)); // full speed until a freeze
         WaitFor(() => Player.freezeOn, 6);
         Assert.True(Named<Animator>("Trap").GetBool("Move"));
         game.Command("wait 2");
