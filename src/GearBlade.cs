@@ -84,9 +84,9 @@ public class GearBlade : MonoBehaviour
     private int DestinationIndex()
     {
         // Random.Range with ints excludes the upper bound, so Count draws any remaining index.
-        int index = Random.Range(0, destinationIndices.Count);
-        int tempIndex = destinationIndices[index];
-        destinationIndices.Remove(tempIndex);
+        int pick = Random.Range(0, destinationIndices.Count);
+        int destination = destinationIndices[pick];
+        destinationIndices.Remove(destination);
         // The pool is refilled once it is empty, which starts a new shuffle cycle.
         if (destinationIndices.Count == 0)
         {
@@ -95,7 +95,7 @@ public class GearBlade : MonoBehaviour
                 destinationIndices.Add(i);
             }
         }
-        return tempIndex;
+        return destination;
     }
 
     private void OnTriggerEnter2D(Collider2D other)

@@ -9,12 +9,12 @@ public class GetAndSetUIData : MonoBehaviour
         uiPresetData.uiDataSet.Clear();
         for(int i=0;i<uiDataObjs.Count;i++)
         {
-            UIDatas temp = new UIDatas();
-            temp.objName = uiDataObjs[i].name;
-            temp.transformPosition = uiDataObjs[i].transform.position;
-            temp.transformScale = uiDataObjs[i].transform.localScale;
-            temp.sizeDelta = uiDataObjs[i].GetComponent<RectTransform>().sizeDelta;
-            uiPresetData.uiDataSet.Add(temp);
+            UIDatas uiData = new UIDatas();
+            uiData.objName = uiDataObjs[i].name;
+            uiData.transformPosition = uiDataObjs[i].transform.position;
+            uiData.transformScale = uiDataObjs[i].transform.localScale;
+            uiData.sizeDelta = uiDataObjs[i].GetComponent<RectTransform>().sizeDelta;
+            uiPresetData.uiDataSet.Add(uiData);
         }
         
     }

@@ -28,19 +28,19 @@ public class Instantiater : MonoSingleton<Instantiater>
             // The DragonBones data must be loaded before BuildArmatureComponent can find the
             // armature by name.
             UnityFactory.factory.LoadData(dragonBoneData[playerNumber], false);
-            var t = UnityFactory.factory.BuildArmatureComponent(pencilPresetDatas[playerNumber].armatureName,
+            var armature = UnityFactory.factory.BuildArmatureComponent(pencilPresetDatas[playerNumber].armatureName,
                 pencilPresetDatas[playerNumber].dragonBoneName);
-            t.armatureName = pencilPresetDatas[playerNumber].objName;
+            armature.armatureName = pencilPresetDatas[playerNumber].objName;
             // Parenting to the player makes the preset's local position and scale relative to the
             // player.
-            t.transform.parent = PlayerControllerUpgraded.Instance.transform;
-            t.transform.localPosition = pencilPresetDatas[playerNumber].localTransform;
-            t.transform.localScale = pencilPresetDatas[playerNumber].localScale;
-            t.armatureName = pencilPresetDatas[playerNumber].objName;
-            t.sortingMode = pencilPresetDatas[playerNumber].sortingMode;
-            t.sortingOrder = pencilPresetDatas[playerNumber].sortingOrder;
-            armatureComponents[playerNumber] = t;
-            return t;
+            armature.transform.parent = PlayerControllerUpgraded.Instance.transform;
+            armature.transform.localPosition = pencilPresetDatas[playerNumber].localTransform;
+            armature.transform.localScale = pencilPresetDatas[playerNumber].localScale;
+            armature.armatureName = pencilPresetDatas[playerNumber].objName;
+            armature.sortingMode = pencilPresetDatas[playerNumber].sortingMode;
+            armature.sortingOrder = pencilPresetDatas[playerNumber].sortingOrder;
+            armatureComponents[playerNumber] = armature;
+            return armature;
         }
         return armatureComponents[playerNumber];
     }

@@ -16,12 +16,12 @@ public class Magnetizer : MonoBehaviour
 
             instantiatedStar.transform.position = other.transform.position;
 
-            StarMovesToTarget tmpStarMove = instantiatedStar.GetComponent<StarMovesToTarget>();
+            StarMovesToTarget starMover = instantiatedStar.GetComponent<StarMovesToTarget>();
 
             instantiatedStar.GetComponent<Collider2D>().enabled = true;
 
             // Set before SetActive so the copy follows the player rather than the star corner.
-            tmpStarMove.isMagnet = true;
+            starMover.isMagnet = true;
 
 
             // Only stars carrying ResetObj have its reset run; others are just hidden.
@@ -41,11 +41,11 @@ public class Magnetizer : MonoBehaviour
 
             instantiatedStar.transform.position = other.transform.position;
 
-            StarMovesToTarget tmpStarMove = instantiatedStar.GetComponent<StarMovesToTarget>();
+            StarMovesToTarget starMover = instantiatedStar.GetComponent<StarMovesToTarget>();
 
             instantiatedStar.GetComponent<Collider2D>().enabled = true;
 
-            tmpStarMove.isMagnet = true;
+            starMover.isMagnet = true;
 
             if (other.GetComponent<ResetObj>() != null)
             {

@@ -224,35 +224,35 @@ public class MenuUpgraded : MonoBehaviour
         // Add-on prefs use 0 for not bought, 1 for bought but off, and 2 for bought and on. The
         // slider shows the stored value minus 1: a stored 2 shows 1 and switches the add-on on,
         // and a stored 1 shows 0.
-        int tempLongLast = PlayerPrefsController.Instance.GetLongLasterFromPrefs();
-        int temphealthtwin = PlayerPrefsController.Instance.GetHealthTwinnerFromPrefs();
-        int tempdoublement = PlayerPrefsController.Instance.GetDoubleMentFromPrefs();
+        int storedLongLaster = PlayerPrefsController.Instance.GetLongLasterFromPrefs();
+        int storedHealthTwinner = PlayerPrefsController.Instance.GetHealthTwinnerFromPrefs();
+        int storedDoublement = PlayerPrefsController.Instance.GetDoubleMentFromPrefs();
         // Only 2 sets the runtime flag here. With a stored 1 the flag keeps whatever value it
         // already has.
-        if (tempLongLast > 0) {
-            if (tempLongLast == 2)
+        if (storedLongLaster > 0) {
+            if (storedLongLaster == 2)
                 PlayerControllerUpgraded.Instance.longLaster = 2;
             // Every add-on array is in the order doublement, long laster, health twinner, as in
             // ClickStore_AddOnsActivateButton.
-            addOnsSlider[1].value = tempLongLast - 1;
+            addOnsSlider[1].value = storedLongLaster - 1;
             addOnButtonGameobjects[1].SetActive(false);
             addOnSliderGameobjects[1].SetActive(true);
             addonsLongLaster.interactable = false;
             addonsLongLasterImage.sprite = longlastSprite;
         }
-        if (temphealthtwin > 0) {
-            if (temphealthtwin == 2)
+        if (storedHealthTwinner > 0) {
+            if (storedHealthTwinner == 2)
                 PlayerControllerUpgraded.Instance.healthTwinner = 2;
-            addOnsSlider[2].value = temphealthtwin - 1;
+            addOnsSlider[2].value = storedHealthTwinner - 1;
             addOnButtonGameobjects[2].SetActive(false);
             addOnSliderGameobjects[2].SetActive(true);
             addonsHealthTwinner.interactable = false;
             addonsHealthTwinnerImage.sprite = healthTwinSprite;
         }
-        if (tempdoublement > 0) {
-            if (tempdoublement == 2)
+        if (storedDoublement > 0) {
+            if (storedDoublement == 2)
                 UIControllerUpgraded.Instance.doubleMint = 2;
-            addOnsSlider[0].value = tempdoublement - 1;
+            addOnsSlider[0].value = storedDoublement - 1;
             addOnButtonGameobjects[0].SetActive(false);
             addOnSliderGameobjects[0].SetActive(true);
             addonsDoublement.interactable = false;

@@ -11,7 +11,7 @@ public class PlayerControllerUpgraded : MonoSingleton<PlayerControllerUpgraded>
 	[HideInInspector] public int[] buyListOfPlayers;
 	bool canMove;
 	Vector3 startPos, fingerPos;
-	Vector3 eraserPreviousTransform;
+	Vector3 eraserPreviousPosition;
 	float thrustOverX;
 	[HideInInspector] public bool canPause;
 	[HideInInspector] public bool canRotate;
@@ -92,9 +92,7 @@ public class PlayerControllerUpgraded : MonoSingleton<PlayerControllerUpgraded>
 		buyListOfPlayers[0] = 1;
 		for (int i = 1; i < buyListOfPlayers.Length; i++)
 		{
-			string indexStr = "buyListOfPlayers" + i;
-			var indexValue = ZPlayerPrefs.GetInt(indexStr,0,true);
-			buyListOfPlayers[i] = indexValue;
+			buyListOfPlayers[i] = ZPlayerPrefs.GetInt("buyListOfPlayers" + i,0,true);
 		}
 	}
 
@@ -171,12 +169,11 @@ public class PlayerControllerUpgraded : MonoSingleton<PlayerControllerUpgraded>
 				canRotate)
 			{
 				float dist = 1;
-                Vector3 displacement = Input.mousePosition;
-                Vector3 mousePosition = Camera.main.ScreenToWorldPoint(displacement);
+                Vector3 mousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
                  fingerPos = (Vector2) mousePosition;
 
-                var screenVector = new Vector2(mousePosition.x, mousePosition.y);
-                var direction = screenVector - (Vector2) transform.position;
+                var worldPoint = new Vector2(mousePosition.x, mousePosition.y);
+                var direction = worldPoint - (Vector2) transform.position;
                 var normalized = direction.normalized;
                 // Atan2 measures from +x, but the sprite steers along transform.up, so 90 degrees
                 // are subtracted. A finger straight to the right gives 0 - 90 = -90, which turns
@@ -655,13 +652,13 @@ public class PlayerControllerUpgraded : MonoSingleton<PlayerControllerUpgraded>
 				// A new mask is placed only after the hero has moved since the last one, so the
 				// masks do not stack at one spot. Each mask is parented to the obstacle so it
 				// moves with it.
-				if(eraserPreviousTransform.x-transform.position.x != 0 ||
-				eraserPreviousTransform.y-transform.position.y != 0)
+				if(eraserPreviousPosition.x-transform.position.x != 0 ||
+				eraserPreviousPosition.y-transform.position.y != 0)
 				{
 				GameObject eraserMaskObj = 
 				MonoSingleton<Instantiater>.Instance.GetEraserMaskObjFromList();
 				eraserParticles.Play();
-				eraserPreviousTransform = transform.position;
+				eraserPreviousPosition = transform.position;
 				eraserMaskObj.transform.SetParent(other.transform);
 				eraserMaskObj.transform.position = transform.position;
 				eraserMaskObj.transform.rotation = transform.rotation;

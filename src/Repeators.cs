@@ -125,13 +125,13 @@ public class Repeators : MonoBehaviour
 
 			for (int r = 0; r < destinationGameObjectBag.Length; r++)
 			{
-				GameObject parentObj = destinationGameObjectBag[r];
+				GameObject destinationObj = destinationGameObjectBag[r];
 
-				if(Utility.Approximation(childObj.transform.position.x,parentObj.transform.position.x,0.2f))
+				if(Utility.Approximation(childObj.transform.position.x,destinationObj.transform.position.x,0.2f))
 				{
-					if(Utility.Approximation(childObj.transform.position.y,parentObj.transform.position.y,0.2f))
+					if(Utility.Approximation(childObj.transform.position.y,destinationObj.transform.position.y,0.2f))
 					{
-						repeatorChildrenBag[p].currDestination = int.Parse(parentObj.name);
+						repeatorChildrenBag[p].currDestination = int.Parse(destinationObj.name);
 					}
 				}
 			}

@@ -131,23 +131,23 @@ public class RewardController : MonoBehaviour
 
             if (MonoSingleton<BatServer>.Instance.isConnectedToServer)
             {
-                double CurrentDate1 = MonoSingleton<BatServer>.Instance.GetDateTime();
+                double serverDate = MonoSingleton<BatServer>.Instance.GetDateTime();
 
                 // Takes the later of the cloud timestamp and the local one, so a claim recorded in
                 // either place counts.
-                double savedDate2 = MonoSingleton<CloudOnceController>.Instance.GetLastDateTime() > MonoSingleton<PlayerPrefsController>.Instance.GetTimeStampFromPrefs() ? MonoSingleton<CloudOnceController>.Instance.GetLastDateTime() : MonoSingleton<PlayerPrefsController>.Instance.GetTimeStampFromPrefs();
+                double lastClaimDate = MonoSingleton<CloudOnceController>.Instance.GetLastDateTime() > MonoSingleton<PlayerPrefsController>.Instance.GetTimeStampFromPrefs() ? MonoSingleton<CloudOnceController>.Instance.GetLastDateTime() : MonoSingleton<PlayerPrefsController>.Instance.GetTimeStampFromPrefs();
 
-                if (CurrentDate1 < savedDate2 + time1)
+                if (serverDate < lastClaimDate + time1)
                 {
                     // With no claim recorded the countdown is the full time1. Otherwise, for
                     // example, time1 = 86400 and 3600 s elapsed gives 82800 s left.
-                    if (savedDate2 == 0)
+                    if (lastClaimDate == 0)
                     {
                         dailyRewardTime = time1;
                     }
                     else
                     {
-                        dailyRewardTime = time1 - (CurrentDate1 - savedDate2);
+                        dailyRewardTime = time1 - (serverDate - lastClaimDate);
                     }
                     runDailyRewardTimer = true;
                 }

@@ -38,13 +38,11 @@ public class TheKisser : MonoBehaviour
 	{
 		// Needs a parent with at least one JustRotate below it, including any on this object,
 		// otherwise this throws. The first one's speed is kept for restoring.
-		var parentObj = transform.parent.gameObject;
-		justRotateBag = parentObj.GetComponentsInChildren<JustRotate>();
+		justRotateBag = transform.parent.gameObject.GetComponentsInChildren<JustRotate>();
 
 		initTravelLength = travelLength;
 
-		var initSpeedval = justRotateBag[0] as JustRotate;
-		initSpeed = initSpeedval.speed;
+		initSpeed = (justRotateBag[0] as JustRotate).speed;
 	}
 
 	void Update()
@@ -76,8 +74,8 @@ public class TheKisser : MonoBehaviour
 
 				for(int p = 0; p < justRotateBag.Length; p++)
 				{
-					var speedVal = justRotateBag[p] as JustRotate;
-					speedVal.speed = 0.0f;
+					var rotator = justRotateBag[p] as JustRotate;
+					rotator.speed = 0.0f;
 				}
 
 				maxDistance = transform.up * travelLength;
@@ -116,8 +114,8 @@ public class TheKisser : MonoBehaviour
 						// Every rotator gets back the first rotator's starting speed, not its own.
 						for(int p = 0; p < justRotateBag.Length; p++)
 						{
-							var speedVal = justRotateBag[p] as JustRotate;
-							speedVal.speed = initSpeed;
+							var rotator = justRotateBag[p] as JustRotate;
+							rotator.speed = initSpeed;
 						}
 						//Stop whole behaviour
 						move = false;

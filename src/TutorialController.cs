@@ -177,9 +177,9 @@ public class TutorialController : MonoBehaviour
 
     IEnumerator RespawnPowerUps()
     {
-        foreach (GameObject i in powerUpsInTutorialArray)
+        foreach (GameObject powerUp in powerUpsInTutorialArray)
         {
-            i.SetActive(true);
+            powerUp.SetActive(true);
         }
         yield return null;
     }

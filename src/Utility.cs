@@ -19,22 +19,19 @@ public class Utility : MonoBehaviour
 
     public static bool RotationApproximation(Quaternion a, Quaternion b, float tolerance)
     {
-        Vector3 aa = Vector3.zero;
-        Vector3 bb = Vector3.zero;
+        Vector3 aEuler = a.eulerAngles;
+        Vector3 bEuler = b.eulerAngles;
 
-        aa = a.eulerAngles;
-        bb = b.eulerAngles;
-
-        if (Mathf.Abs(aa.x - bb.x) < tolerance && Mathf.Abs(aa.y - bb.y) < tolerance && Mathf.Abs(aa.z - bb.z) < tolerance)
+        if (Mathf.Abs(aEuler.x - bEuler.x) < tolerance && Mathf.Abs(aEuler.y - bEuler.y) < tolerance && Mathf.Abs(aEuler.z - bEuler.z) < tolerance)
             return true;
         return false;
     }
 
     public static Color SetOnlyAlpha(Color colorComponent, float alphaValue)
     {
-        Color aVal = colorComponent;
-        aVal.a = alphaValue;
-        return aVal;
+        Color color = colorComponent;
+        color.a = alphaValue;
+        return color;
     }
 
     public static string LoadData(string path)

@@ -6,7 +6,7 @@ public class WaveGen : MonoBehaviour
     /// Vertex positions from the first frame. Each frame displaces from these, so offsets never
     /// accumulate.
     /// </summary>
-    Vector3[] baseHeight;
+    Vector3[] baseVertices;
 
     public float scale = 0.1f;
     public float speed = 1f;
@@ -24,20 +24,20 @@ public class WaveGen : MonoBehaviour
             // unchanged.
             Mesh mesh = GetComponent<MeshFilter>().mesh;
 
-            if (baseHeight == null)
-                baseHeight = mesh.vertices;
+            if (baseVertices == null)
+                baseVertices = mesh.vertices;
 
-            Vector3[] vertices = new Vector3[baseHeight.Length];
+            Vector3[] vertices = new Vector3[baseVertices.Length];
             for (int i = 0; i < vertices.Length; i++)
             {
-                var v = baseHeight[i];
+                var v = baseVertices[i];
 
                 // Only x moves. The sine adds up to ±scale, which is ±0.1 by default.
-                v.x += Mathf.Sin(Time.time * speed + baseHeight[i].x + baseHeight[i].y + baseHeight[i].z) * scale;
+                v.x += Mathf.Sin(Time.time * speed + baseVertices[i].x + baseVertices[i].y + baseVertices[i].z) * scale;
 
                 // PerlinNoise returns roughly 0 to 1, so this pushes x one way by up to
                 // noiseStrength.
-                v.x += Mathf.PerlinNoise(baseHeight[i].x + noiseWalk, baseHeight[i].y + Mathf.Sin(Time.time * 0.1f)) * noiseStrength;
+                v.x += Mathf.PerlinNoise(baseVertices[i].x + noiseWalk, baseVertices[i].y + Mathf.Sin(Time.time * 0.1f)) * noiseStrength;
                 vertices[i] = v;
             }
 
