@@ -17,7 +17,7 @@ public class CameraControllerUpgraded : MonoSingleton<CameraControllerUpgraded>
         // 960.
         int targetHeight = Mathf.RoundToInt((float)targetWidth / Screen.width * Screen.height);
         // Orthographic size is half the visible height in units: 960 / 100 / 2 = 4.8.
-        cmCam.m_Lens.OrthographicSize = (float)targetHeight / pixelToUnits / 2;
+        cmCam.m_Lens.OrthographicSize = targetHeight / pixelToUnits / 2;
         
         CalculateBounds();
     }

@@ -19,7 +19,7 @@ public class CameraScale : MonoBehaviour
         cmCam = GetComponent<CinemachineVirtualCamera>();
         // Fixes the view width at 540 px / 100 = 5.4 units, so height follows the aspect ratio.
         // For example, 1080x1920 gives height 960 and orthographic size 4.8.
-        int height = Mathf.RoundToInt((float)targetWidth / (float)Screen.width * Screen.height);
+        int height = Mathf.RoundToInt((float)targetWidth / Screen.width * Screen.height);
         cmCam.m_Lens.OrthographicSize = height / pixelToUnits / 2f;
         CalculateBounds();
     }

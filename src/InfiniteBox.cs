@@ -17,8 +17,7 @@ public class InfiniteBox : MonoBehaviour
     {
         for (int i = 0; i < infiniteBoxPooler.Count; i++)
         {
-            GameObject eachBox = infiniteBoxPooler[i];
-            activeBoxBag.Add(eachBox);
+            activeBoxBag.Add(infiniteBoxPooler[i]);
         }
 
         // Keeps the Inspector speed so scrolling can ease back to it after a freeze.

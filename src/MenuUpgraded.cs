@@ -559,8 +559,7 @@ public class MenuUpgraded : MonoBehaviour
             menuAnimator.SetTrigger("Settings");
             menuAnimator.SetBool ("ToStore", true);
             menuAnimator.SetFloat("StoreNetCheck", 0);
-            string[] prices = new string[7];
-            prices = IAPManagerUpgraded.Instance.GetLocalPriceString ();
+            string[] prices = IAPManagerUpgraded.Instance.GetLocalPriceString ();
             for (int i = 0; i < dynamicPrices.Length; i++) {
                 dynamicPrices[i].text = prices[i];
             }

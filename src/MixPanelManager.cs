@@ -22,9 +22,7 @@ public class MixPanelManager : MonoSingleton<MixPanelManager>
         // is level 1.
         for (int i = 0; i < 30; i++)
         {
-            GameAnalyticsdataLevelRecords tmpGameDataObj = new GameAnalyticsdataLevelRecords();
-
-            analyitcsLevelRecords.Add(tmpGameDataObj);
+            analyitcsLevelRecords.Add(new GameAnalyticsdataLevelRecords());
         }
 
         // Closed by the Track call in OnApplicationQuit. Mixpanel reports the time between the two
@@ -92,9 +90,7 @@ public class MixPanelManager : MonoSingleton<MixPanelManager>
 
         for (int j = 0; j < 30; j++)
         {
-            GameAnalyticsdataLevelRecords tmpGameDataObj = new GameAnalyticsdataLevelRecords();
-
-            analyitcsLevelRecords.Add(tmpGameDataObj);
+            analyitcsLevelRecords.Add(new GameAnalyticsdataLevelRecords());
         }
     }
 

@@ -356,9 +356,7 @@ public class PlayerControllerUpgraded : MonoSingleton<PlayerControllerUpgraded>
 
 							StartCoroutine(SlowMotionInvoke(0.02f));
 
-							TutorialController _tutorialController = 
-							GameObject.Find("Tutorial Controller").GetComponent<TutorialController>();
-							_tutorialController.ResetCamOnDeath();
+							GameObject.Find("Tutorial Controller").GetComponent<TutorialController>().ResetCamOnDeath();
 						}
 						else
 						{
@@ -446,8 +444,7 @@ public class PlayerControllerUpgraded : MonoSingleton<PlayerControllerUpgraded>
 			GameObject miniStarObj = 
 			MonoSingleton<Instantiater>.Instance.GetMagneticMiniStarObjFromList();
 			miniStarObj.transform.position = other.transform.position;
-			StarMovesToTarget starMove = miniStarObj.GetComponent<StarMovesToTarget>();
-			starMove.isMagnet = false;
+			miniStarObj.GetComponent<StarMovesToTarget>().isMagnet = false;
 			miniStarObj.GetComponent<Collider2D>().enabled = false;
             miniStarObj.SetActive(true);
 			if(other.GetComponent<ResetObj>() != null)
@@ -630,8 +627,7 @@ public class PlayerControllerUpgraded : MonoSingleton<PlayerControllerUpgraded>
 
 		if(other.CompareTag("MagnetizedObj"))
 		{
-			StarMovesToTarget starMove = other.GetComponent<StarMovesToTarget>();
-			starMove.PlayerDeadProcedure();
+			other.GetComponent<StarMovesToTarget>().PlayerDeadProcedure();
 		}
 
 		if(other.CompareTag("Boundry"))

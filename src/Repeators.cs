@@ -49,7 +49,7 @@ public class Repeators : MonoBehaviour
 
 				// The child moves before arrival is tested, so it can arrive and pick its next
 				// point in the same frame.
-				childObj.transform.position = Vector3.MoveTowards(childObj.transform.position, NextTransformToMove(nextDes), speed * Time.deltaTime);
+				childObj.transform.position = Vector3.MoveTowards(childObj.transform.position, NextPositionToMove(nextDes), speed * Time.deltaTime);
 
 				GameObject nextDestinationChild = destinationGameObjectBag[(nextDes - 1)];
 
@@ -149,13 +149,11 @@ public class Repeators : MonoBehaviour
 			int curr = repeatorChildrenBag[p].currDestination;
 			if(curr != destinationGameObjectBag.Length)
 			{
-				int nextDes = curr + 1;
-				repeatorChildrenBag[p].nextDestination = nextDes;
+				repeatorChildrenBag[p].nextDestination = curr + 1;
 			}
 			else
 			{
-				int nextDes = 1; 
-				repeatorChildrenBag[p].nextDestination = nextDes;
+				repeatorChildrenBag[p].nextDestination = 1;
 			}
 		}
 	}
@@ -167,22 +165,19 @@ public class Repeators : MonoBehaviour
 			int curr = repeatorChildrenBag[p].currDestination;
 			if(curr != 1)
 			{
-				int nextDes = curr - 1;
-				repeatorChildrenBag[p].nextDestination = nextDes;
+				repeatorChildrenBag[p].nextDestination = curr - 1;
 			}
 			else
 			{
- 				int nextDes = destinationGameObjectBag.Length; 
-				repeatorChildrenBag[p].nextDestination = nextDes;
+				repeatorChildrenBag[p].nextDestination = destinationGameObjectBag.Length;
 			}
 		}
 	}
 
-	Vector3 NextTransformToMove(int nextPos)
+	Vector3 NextPositionToMove(int nextPos)
 	{
 		// Converts the 1-based number to an array index, so a value of 0 is out of range.
-		Vector3 nextTransform = destinationGameObjectBag[(nextPos - 1)].transform.position;
-		return nextTransform;
+		return destinationGameObjectBag[(nextPos - 1)].transform.position;
 	}
 	
 }

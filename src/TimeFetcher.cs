@@ -54,8 +54,6 @@ public class TimeFetcher : MonoBehaviour
                 else
                 {
                     webString = (www.downloadHandler.text);
-
-                    byte[] results = www.downloadHandler.data;
                 }
             }
             if (webString != null)

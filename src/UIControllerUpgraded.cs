@@ -226,9 +226,7 @@ public class UIControllerUpgraded : MonoSingleton<UIControllerUpgraded>
         // The result is in inches. If Screen.dpi reports 0, the division gives infinity or NaN.
         float screenWidth = Screen.width / Screen.dpi;
         float screenHeight = Screen.height / Screen.dpi;
-        float diagonalInches = Mathf.Sqrt(Mathf.Pow(screenWidth, 2) + Mathf.Pow(screenHeight, 2));
-
-        return diagonalInches;
+        return Mathf.Sqrt(Mathf.Pow(screenWidth, 2) + Mathf.Pow(screenHeight, 2));
     }
     private void PlayerDelayStart()
     {
@@ -430,9 +428,7 @@ public class UIControllerUpgraded : MonoSingleton<UIControllerUpgraded>
     {
         for (int i = 0; i < UnLoadingLevelInts.Count; i++)
         {
-            string unloadSceneNameTemp = "Level" + UnLoadingLevelInts[i].ToString();
-            AsyncOperation asyncer = SceneManager.UnloadSceneAsync(unloadSceneNameTemp);
-            yield return asyncer;
+            yield return SceneManager.UnloadSceneAsync("Level" + UnLoadingLevelInts[i].ToString());
         }
         UnLoadingLevelInts.Clear();
     }
