@@ -36,7 +36,6 @@ public class Instantiater : MonoSingleton<Instantiater>
             armature.transform.parent = PlayerControllerUpgraded.Instance.transform;
             armature.transform.localPosition = pencilPresetDatas[playerNumber].localTransform;
             armature.transform.localScale = pencilPresetDatas[playerNumber].localScale;
-            armature.armatureName = pencilPresetDatas[playerNumber].objName;
             armature.sortingMode = pencilPresetDatas[playerNumber].sortingMode;
             armature.sortingOrder = pencilPresetDatas[playerNumber].sortingOrder;
             armatureComponents[playerNumber] = armature;
