@@ -83,8 +83,9 @@ public class GearBlade : MonoBehaviour
     }
     private int DestinationIndex()
     {
-        // Random.Range with ints excludes the upper bound, so Count draws any remaining index.
-        int pick = Random.Range(0, destinationIndices.Count);
+        // Random.Range with ints excludes the upper bound, so the last remaining index is never
+        // picked. When only one index is left, Count - 1 is 0 and Range returns 0.
+        int pick = Random.Range(0, destinationIndices.Count - 1);
         int destination = destinationIndices[pick];
         destinationIndices.Remove(destination);
         // The pool is refilled once it is empty, which starts a new shuffle cycle.

@@ -271,6 +271,36 @@ public class GearBladeTests : RushWorld
         Assert.Equal(1, blade.speed);
         Assert.Equal(5, blade.moveTowardsSpeed);
     }
+
+    // The blade's trigger handler draws its next marker on entering one, so a draw that gave back
+    // the marker it stands in would leave it there for good.
+    [Fact]
+    public void ItKeepsPatrollingItsMarkersRoundAfterRound()
+    {
+        GearBlade blade = null;
+        Scene(() =>
+        {
+            Player();
+            Ui();
+            blade = Make<GearBlade>("Blade", typeof(Rigidbody2D), typeof(BoxCollider2D));
+            blade.GetComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+            blade.moveTowardsSpeed = 10;
+            blade.position = new Transform[4];
+            for (int i = 0; i < 4; i++)
+            {
+                var marker = Make<BoxCollider2D>("Position" + (i + 1));
+                marker.isTrigger = true;
+                marker.size = new Vector2(0.2f, 0.2f);
+                marker.tag = marker.name;
+                marker.transform.position = new Vector3(i == 1 || i == 2 ? 1 : -1, i < 2 ? -1 : 1, 0);
+                blade.position[i] = marker.transform;
+            }
+        });
+        Host.Run(60);
+        Vector3 at = blade.transform.position;
+        Host.Step();
+        Assert.NotEqual(at, blade.transform.position);
+    }
 }
 
 public class StarFlightTests : RushWorld
